@@ -1,0 +1,91 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Moves itself each frame unless ForceBased, in which case one rigidbody impulse at Start drives
+/// it. It removes itself after life seconds.
+/// </summary>
+[Serializable]
+public class Bullet : MonoBehaviour
+{
+	public int speed;
+	public float damageAmount;
+	public Transform PockHit;
+	public Transform HitFlash;
+	public ParticleEmitter[] ParticleObj;
+	public LayerMask layerMask;
+	public bool ForceBased;
+	public int ForceForward;
+	public int ForceUp;
+	public bool RandomRotate;
+	public float life;
+	public Bullet()
+	{
+		this.speed = 100;
+		this.damageAmount = 1.5f;
+		this.ForceForward = 1500;
+		this.ForceUp = 200;
+		this.life = 1f;
+	}
+
+	public IEnumerator Start()
+	{
+		UnityEngine.Object.Destroy(this.gameObject, this.life);
+		if (this.ForceBased)
+		{
+			this.rigidbody.AddRelativeForce(Vector3.forward * this.ForceForward);
+			this.rigidbody.AddRelativeForce(Vector3.up * this.ForceUp);
+		}
+		if (this.RandomRotate)
+		{
+			// The int overload excludes the max, so yaw is 0 to 359 degrees.
+			int num = UnityEngine.Random.Range(0, 360);
+			Vector3 eulerAngles = this.transform.eulerAngles;
+			eulerAngles.y = (float)num;
+			this.transform.eulerAngles = eulerAngles;
+		}
+		// ParticleObj must have at least one element to index here.
+		if (this.ParticleObj[0])
+		{
+			for (int i = 0; i < this.ParticleObj.Length; i++)
+			{
+				// These outlive the bullet by 2 s so that detached trails can fade.
+				UnityEngine.Object.Destroy(this.ParticleObj[i].gameObject, this.life + 2f);
+			}
+			int num2 = 0;
+			// Detach 0.1 s before the bullet's own Destroy at life, or the emitters would die with
+			// their parent.
+			yield return new WaitForSeconds((float)(this.life - 0.1f));
+			while (num2 < this.ParticleObj.Length)
+			{
+				this.ParticleObj[num2].emit = false;
+				this.ParticleObj[num2].transform.parent = null;
+				num2++;
+			}
+		}
+		yield break;
+	}
+
+	public void Update()
+	{
+		if (!this.ForceBased)
+		{
+			this.transform.Translate(Vector3.forward * Time.deltaTime * (float)this.speed);
+		}
+	}
+
+	public void OnCollisionEnter(Collision collision)
+	{
+		// Only Enemy-tagged hits consume the bullet. Anything else leaves it flying until life
+		// runs out.
+		if (collision.gameObject.CompareTag("Enemy"))
+		{
+			// Plain SendMessage logs an error if the enemy has no TakeDamage receiver.
+			collision.gameObject.SendMessage("TakeDamage", this.damageAmount);
+			collision.gameObject.SendMessage("SpawnHitFX", this.transform.position);
+			UnityEngine.Object.Destroy(this.gameObject);
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BulletEnemy : MonoBehaviour
+{
+	public int speed;
+	public float damageAmount;
+	public Transform PockHit;
+	public Transform HitFlash;
+	public LayerMask layerMask;
+	public float life;
+	public BulletEnemy()
+	{
+		this.speed = 100;
+		this.damageAmount = 1.5f;
+		this.life = 1f;
+	}
+
+	public void Start()
+	{
+		// Lifetime in seconds. A miss still disappears after life.
+		UnityEngine.Object.Destroy(this.gameObject, this.life);
+	}
+
+	public void Update()
+	{
+		this.transform.Translate(Vector3.forward * Time.deltaTime * (float)this.speed);
+	}
+
+	public void OnCollisionEnter(Collision collision)
+	{
+		// Whatever it touches gets TakeDamage with no argument, and the bullet is gone either way.
+		collision.gameObject.SendMessage("TakeDamage");
+		UnityEngine.Object.Destroy(this.gameObject);
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class HelperRedIcon : MonoBehaviour
+{
+    /// <summary>
+    /// Editor-only marker; the name must match an image Unity can find for gizmos.
+    /// </summary>
+    public virtual void OnDrawGizmos() {
+        Gizmos.DrawIcon(transform.position, "helperRed");
+    }
+
+    public virtual void Main() {
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+/// <summary>
+/// Base for gameplay messages; constructing one sends it, and the handler name comes from the class
+/// name.
+/// </summary>
+[System.Serializable]
+public class Message : object
+{
+    public System.String listenerType;
+    public System.String functionName;
+
+    public Message(System.String type) {
+        listenerType = type;
+        // For MessageAR this gives "_AR"; type names shorter than seven characters throw here.
+        functionName = "_" + UnityRuntimeServices.GetTypeOf(this).ToString().Substring(7);
+
+        // Sent only when a Messenger instance exists; otherwise the message is dropped.
+        if (Messenger.instance)
+            Messenger.instance.Send(this);
+    }
+}

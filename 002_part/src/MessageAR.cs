@@ -1,0 +1,13 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class MessageAR : Message
+{
+    /// <summary>
+    /// Sent to gameplay listeners on construction, handled by "_AR".
+    /// </summary>
+    public MessageAR() : base("gameplay") {
+    }
+}

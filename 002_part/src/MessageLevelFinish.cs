@@ -1,0 +1,13 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class MessageLevelFinish : Message
+{
+    /// <summary>
+    /// Sent to gameplay listeners on construction, handled by "_LevelFinish".
+    /// </summary>
+    public MessageLevelFinish() : base("gameplay") {
+    }
+}

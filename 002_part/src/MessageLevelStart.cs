@@ -1,0 +1,13 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class MessageLevelStart : Message
+{
+    /// <summary>
+    /// Sent to gameplay listeners on construction, handled by "_LevelStart".
+    /// </summary>
+    public MessageLevelStart() : base("gameplay") {
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class MessageLevelUp : Message
+{
+    /// <summary>
+    /// Sent to gameplay listeners on construction, handled by "_LevelUp".
+    /// </summary>
+    public MessageLevelUp() : base("gameplay") {
+    }
+}

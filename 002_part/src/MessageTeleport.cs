@@ -1,0 +1,13 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class MessageTeleport : Message
+{
+    /// <summary>
+    /// Sent to gameplay listeners on construction, handled by "_Teleport".
+    /// </summary>
+    public MessageTeleport() : base("gameplay") {
+    }
+}
