@@ -610,6 +610,8 @@ public class Enemy_OLD : MonoBehaviour {
 				yield return new WaitForSeconds(deathAnim.length/2);
 			}
 
+			Die();
+			
 			// Each death returns one unit to the shared spawn budget.
 			Spawn.totalSpawnBudget++;
 			

@@ -97,17 +97,17 @@ public class TitleScreen : MonoBehaviour {
 		// missing and an empty name results.
 		string lastLoc = PlayerPrefs.GetString("PlayerLocation_" + profileNumber);
 		print(lastLoc);
-		LevelToLoad = lastLoc;
+		GlobalVariables.levelToLoad = lastLoc;
 	}
 	
 	public void MultiPlayer()
 	{
-		LevelToLoad = "CombatTest_MP";
+		GlobalVariables.levelToLoad = "CombatTest_MP";
 	}
 	
 	public void MultiPlayerArena()
 	{
-		LevelToLoad = "AR";
+		GlobalVariables.levelToLoad = "AR";
 	}
 	
 	public void NewProfile(int ProfileSelected)
@@ -126,9 +126,7 @@ public class TitleScreen : MonoBehaviour {
 	
 	public void LoadLevel()
 	{
-		// Sets only this class's LevelToLoad, not GlobalVariables, so the loading screen reads
-		// GlobalVariables instead.
-		LevelToLoad = "CombatTest 1";
+		GlobalVariables.levelToLoad = "CombatTest 1";
 		Application.LoadLevel("LoadingScreen");
 	}
 	

@@ -81,6 +81,8 @@ namespace UnityEngine
 			QuitCalled = false; Breaks = 0; LoadedLevelName = string.Empty; LoadedLevel = 0;
 			ClearInput(); keysHeld.Clear(); mouseHeld = false; axes.Clear(); buttons.Clear();
 			GUI.color = Color.white; GUI.focused = string.Empty;
+			Directory.CreateDirectory(DataPath);
+			Directory.CreateDirectory(PersistentDataPath);
 		}
 
 		/// <summary>Registers a scene: the builder creates its objects and sets their fields; their
@@ -193,7 +195,12 @@ namespace UnityEngine
 			return Gizmos;
 		}
 
-		public static Draw? Find(string textOrTexture) { return Draws.Find(d => d.text == textOrTexture || d.texture == textOrTexture); }
+		/// <summary>The last frame's draw of this text or texture, if any.</summary>
+		public static Draw? Find(string textOrTexture)
+		{
+			int i = Draws.FindIndex(d => d.text == textOrTexture || d.texture == textOrTexture);
+			return i < 0 ? (Draw?)null : Draws[i];
+		}
 
 		private static void ClearInput()
 		{
