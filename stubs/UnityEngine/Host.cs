@@ -291,9 +291,8 @@ namespace UnityEngine
 			if (mb.enabled && mb.go.live && !mb.destroyed) Call(mb, "OnEnable", null, false);
 		}
 
-		internal static void SetActive(GameObject go, bool value)
+		internal static void Activated(GameObject go, bool value)
 		{
-			go.activeSelf = value;
 			if (go.isAsset || go.destroyed) return;
 			foreach (Component c in go.components.ToArray())
 			{

@@ -97,13 +97,22 @@ namespace UnityEngine
 		public bool active
 		{
 			get { return activeSelf; }
-			set { if (activeSelf != value) Host.SetActive(this, value); }
+			set
+			{
+				if (activeSelf == value) return;
+				activeSelf = value;
+				Host.Activated(this, value);
+			}
 		}
 
+		/// <summary>Every flag changes first, then the components hear of it.</summary>
 		public void SetActiveRecursively(bool state)
 		{
-			active = state;
-			foreach (Transform child in transform.ChildList()) child.gameObject.SetActiveRecursively(state);
+			List<GameObject> changed = new List<GameObject>();
+			foreach (Transform t in transform.Hierarchy())
+				if (t.go.activeSelf != state) changed.Add(t.go);
+			foreach (GameObject go in changed) go.activeSelf = state;
+			foreach (GameObject go in changed) Host.Activated(go, state);
 		}
 
 		public bool CompareTag(string t) { return tag == t; }
