@@ -53,4 +53,60 @@ public abstract class EngineTest
 	}
 
 	protected static void NoErrors() { Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors)); }
+
+	/// <summary>The level HUD as the Area scenes hold it, on an object named GUI.</summary>
+	protected static GUI_Controller BuildGui()
+	{
+		GameObject gui = Make("GUI");
+		GUI_Controller c = gui.AddComponent<GUI_Controller>();
+		c.PanelManager = Add<UIPanelManager>("Panels", gui);
+		foreach (string panel in new[] { "Panel_HUD", "Panel_Death", "Panel_LevelFinish", "Panel_OutOfTime" }) Make(panel, c.PanelManager.gameObject).active = false;
+		c.Text_Points = Add<SpriteText>("Points", gui);
+		c.Ready_obj = Make("Ready", gui);
+		Clip(c.Ready_obj.AddComponent<Animation>(), "Ready");
+		c.Go_obj = Make("Go", gui);
+		Clip(c.Go_obj.AddComponent<Animation>(), "Go");
+		c.AreaComplete_obj = Make("AreaComplete", gui);
+		Clip(c.AreaComplete_obj.AddComponent<Animation>(), "AreaComplete");
+		c.Text_AreaComplete = Add<SpriteText>("AreaText", gui);
+		c.Timer = Add<TextTimer>("Timer", gui);
+		c.Timer.TextDisplay = c.Timer.gameObject.AddComponent<SpriteText>();
+		c.Timer.TimerLengthInSeconds = 120;
+		c.Timer.ScriptWithMethodToInvoke = gui;
+		c.Timer.MethodToInvoke = "TimerUp";
+		c.Text_FinishTime = Add<SpriteText>("FinishTime", gui);
+		c.Sound_SoundTrack = Add<AudioSource>("SoundTrack", gui).gameObject;
+		c.Sound_Victory = Add<AudioSource>("Victory", gui).gameObject;
+		c.HitFlashObj = Add<Renderer>("HitFlash", gui);
+		c.HitFlashObj.material = new Material();
+		return c;
+	}
+
+	/// <summary>An enemy prefab with everything EnemyControl reaches for.</summary>
+	protected static Transform EnemyPrefab()
+	{
+		GameObject enemy = Host.Prefab("Enemy");
+		enemy.tag = "Enemy";
+		EnemyControl control = enemy.AddComponent<EnemyControl>();
+		enemy.AddComponent<CharacterController>();
+		enemy.AddComponent<Rigidbody>();
+		control.EnemyModel = Make("Model", enemy);
+		Animation animation = control.EnemyModel.AddComponent<Animation>();
+		control.IdleAnimation = Clip(animation, "Idle");
+		control.WalkAnimation = Clip(animation, "Walk");
+		control.HitReactionAnimation = Clip(animation, "Hit");
+		control.AttackAnimation = Clip(animation, "Attack");
+		control.EnemyMesh = Make("Mesh", enemy);
+		control.EnemyMesh.AddComponent<Renderer>();
+		control.BaseMaterial = new Material { name = "Base" };
+		control.HitMaterial = new Material { name = "Hit" };
+		control.SpawnFX = Host.Prefab("SpawnFX").transform;
+		control.DeathFX = Host.Prefab("DeathFX").transform;
+		control.HitFX = Host.Prefab("HitFX").transform;
+		control.Projectile = Host.Prefab("EnemyShot").transform;
+		control.ProjectileEmit = Make("Emit", enemy).transform;
+		return enemy.transform;
+	}
+
+	protected static int Count(string name) { return Host.Live().FindAll(g => g.name == name).Count; }
 }

@@ -222,7 +222,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static List<GameObject> Live() { return objects.FindAll(g => g.live); }
+		/// <summary>Every active object in the scene.</summary>
+		public static List<GameObject> Live() { return objects.FindAll(g => g.live); }
 
 		private static List<MonoBehaviour> LiveBehaviours()
 		{
