@@ -108,5 +108,46 @@ public abstract class EngineTest
 		return enemy.transform;
 	}
 
+	/// <summary>The player as the Area scenes hold it, named and tagged Player.</summary>
+	protected static PlayerControl BuildPlayer()
+	{
+		PlayerControl player = Add<PlayerControl>("Player");
+		player.tag = "Player";
+		player.projectile = new Transform[27];
+		player.projectileAudio = new GameObject[27];
+		for (int i = 0; i < 27; i++)
+		{
+			player.projectile[i] = Host.Prefab("Shot" + i).transform;
+			player.projectileAudio[i] = Add<AudioSource>("ShotSound" + i, player.gameObject).gameObject;
+		}
+		player.bulletEmitter = Make("Emitter", player.gameObject).transform;
+		player.BloodEmitter = player.bulletEmitter;
+		player.Lighting = Make("Lighting", player.gameObject);
+		player.DeathFX = Host.Prefab("DeathFX").transform;
+		player.HitFX = Host.Prefab("HitFX").transform;
+		player.HealthMeter = new[] { Make("Pip0"), Make("Pip1"), Make("Pip2") };
+		player.PlayerModel = Make("Model", player.gameObject);
+		Animation animation = player.PlayerModel.AddComponent<Animation>();
+		player.IdleAnimation = Clip(animation, "Idle");
+		player.ForwardAnimation = Clip(animation, "Forward");
+		player.BackAnimation = Clip(animation, "Back");
+		player.RightAnimation = Clip(animation, "Right");
+		player.LeftAnimation = Clip(animation, "Left");
+		player.HitReactionAnimation = Clip(animation, "HitReaction");
+		player.DeathAnimation = Clip(animation, "Death", 2);
+		player.PlayerMesh = Make("Mesh", player.gameObject);
+		player.PlayerMesh.AddComponent<Renderer>();
+		player.BaseMaterial = new Material { name = "Base" };
+		player.HitMaterial = new Material { name = "Hit" };
+		player.moveJoystick = Add<GUIJoystick>("Move");
+		player.rotateJoystick = Add<GUIJoystick>("Aim");
+		foreach (GUIJoystick stick in new[] { player.moveJoystick, player.rotateJoystick })
+		{
+			stick.button = stick.gameObject.AddComponent<UIButton>();
+			stick.background = Make(stick.name + "Background");
+		}
+		return player;
+	}
+
 	protected static int Count(string name) { return Host.Live().FindAll(g => g.name == name).Count; }
 }
