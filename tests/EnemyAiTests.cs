@@ -37,7 +37,9 @@ public class EnemyAiTests : EngineTest
 			};
 			GameObject bolt = Host.Prefab("Bolt");
 			bolt.AddComponent<Rigidbody>();
-			enemy.shoot1Attack = new EnemyAttack { projectile = bolt.AddComponent<Bullet>(), speed = 10, timeBeforeFirstShot = 0.5f, timeBetweenShots = 0.3f };
+			Bullet shot = bolt.AddComponent<Bullet>();
+			shot.ParticleObj = new ParticleEmitter[1];
+			enemy.shoot1Attack = new EnemyAttack { projectile = shot, speed = 10, timeBeforeFirstShot = 0.5f, timeBetweenShots = 0.3f };
 			body = enemy.gameObject.AddComponent<Destroyable>();
 			body.maxHealth = 3;
 		});
