@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time { get { return (float)Host.time; } }
+		public static float time { get { return (float)(Host.inFixedUpdate ? Host.fixedTime : Host.time); } }
 		public static float deltaTime { get { return Host.inFixedUpdate ? Host.fixedDeltaTime : Host.deltaTime; } }
 		public static float fixedDeltaTime { get { return Host.fixedDeltaTime; } set { Host.fixedDeltaTime = value; } }
 		public static float timeScale { get { return Host.timeScale; } set { Host.timeScale = value; } }
