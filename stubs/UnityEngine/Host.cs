@@ -453,9 +453,12 @@ namespace UnityEngine
 			if (!additive)
 				foreach (GameObject go in objects.ToArray())
 					if (!go.transform.parent && !go.keepOnLoad) DestroyNow(go);
-			LoadedLevelName = name;
-			LoadedLevel = sceneNames.IndexOf(name);
-			levelLoadTime = time;
+			if (!additive)
+			{
+				LoadedLevelName = name;
+				LoadedLevel = sceneNames.IndexOf(name);
+				levelLoadTime = time;
+			}
 			Build(scenes[name]);
 			if (!additive)
 				foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnLevelWasLoaded", LoadedLevel, true);
