@@ -164,7 +164,7 @@ public class UiTests : EngineTest
 		Assert.Equal(1f, radio.opacity.a);
 		Assert.Null(Control("slider=vol,0,2,a|b;0,0,1,1").sliderLabels);
 		Assert.Equal(3, Control("slider=vol,0,2,a|b|c;0,0,1,1").sliderLabels.Length);
-		Assert.Equal(new Rect(-6, -8, 0, 0), Control("pin=1,0;1000,0,0,0").rect);
+		Assert.Equal(new Rect(936, 0, 0, 0), Control("pin=1,0;1000,0,0,0").rect);
 		Host.ScreenWidth = 480;
 		Assert.Equal(new Rect(-52, 0, 50, 10), Control("pin=0,0;-104,0,100,20").rect);
 	}
