@@ -11,6 +11,7 @@ public abstract class EngineTest
 	protected EngineTest()
 	{
 		Host.Reset();
+		Host.ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 		Host.IsEditor = false;
 		Host.Platform = RuntimePlatform.Android;
 		Host.ScreenWidth = 960;

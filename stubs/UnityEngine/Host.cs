@@ -80,7 +80,7 @@ namespace UnityEngine
 			Log.Clear(); Errors.Clear(); OpenedUrls.Clear(); ClipsPlayedAtPoint.Clear(); Draws.Clear(); Gizmos.Clear();
 			QuitCalled = false; Breaks = 0; LoadedLevelName = string.Empty; LoadedLevel = 0;
 			ClearInput(); keysHeld.Clear(); mouseHeld = false; axes.Clear(); buttons.Clear();
-			GUI.color = Color.white; GUI.focused = string.Empty;
+			GUI.color = Color.white; GUI.focused = string.Empty; QualitySettings.currentLevel = QualityLevel.Good;
 			Directory.CreateDirectory(DataPath);
 			Directory.CreateDirectory(PersistentDataPath);
 		}

@@ -1,0 +1,180 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : EngineTest
+{
+	const string Definitions = "[main]\ntitle: Main_Menu\nlayout: vertical,left,top,10,10,200,300,10\nbackdrop: sky\n" +
+		"button: Play level Area1,main\nbutton: Options menu options\nbutton: Site url http://site.example\nbutton: Quit quit now\n" +
+		"button: Full fullscreen\ntoggle: Sound sound\nslider: Volume volume,x\neditfield: Name playername\nlabel: FPS _framerate\n" +
+		"whitespace: gap\naction: message Recognizer(on)\n[options]\naction: pause\nbutton: Back popmenu\nbutton: image(Icons/gear) menuback main\n" +
+		"slider: Quality _quality\n[other]\naction: resume";
+
+	Menu menu;
+
+	void Scene()
+	{
+		string resources = Path.Combine(Path.GetTempPath(), "menu-resources");
+		Directory.CreateDirectory(Path.Combine(resources, "Backdrops"));
+		Directory.CreateDirectory(Path.Combine(resources, "Icons"));
+		File.WriteAllText(Path.Combine(resources, "Backdrops", "sky.png"), "x");
+		File.WriteAllText(Path.Combine(resources, "Icons", "gear.png"), "x");
+		Host.ResourcesPath = resources;
+		Host.Scene("Area1", () => Make("Level"));
+		Host.Build(() =>
+		{
+			menu = Add<Menu>("Menu");
+			menu.menuDefinitions = new TextAsset { text = Definitions };
+			menu.defaultLayout = new MenuLayout("");
+			menu.messageTarget = Add<GameManager>("Target").gameObject;
+		});
+	}
+
+	[Fact]
+	public void MenusFromTheDefinitionsDriveButtonsAndPrefs()
+	{
+		File.Delete(Path.Combine(Host.DataPath, "../..", "menu.txt"));
+		Scene();
+		Host.Run(0.2f);
+		Assert.Empty(Host.Draws);
+		Host.Run(0.1f);
+		Assert.Equal(new Rect(20, 20, 400, 600), new Rect(Drawn("Main Menu").rect.x, Drawn("Main Menu").rect.y, 400, 600));
+		Assert.Equal("sky", Host.Draws[0].texture);
+		Assert.Contains("Message: Recognizer( on )", Host.Log);
+		Drawn("50 fps");
+
+		Host.Click(Drawn("Sound").rect);
+		Host.Slide(7);
+		Host.TypeText("Ann");
+		Host.Step();
+		Assert.Equal(1, PlayerPrefs.GetInt("sound"));
+		Assert.Equal(7, PlayerPrefs.GetInt("volume"));
+		Assert.Equal("Ann", PlayerPrefs.GetString("playername"));
+		Assert.Equal("Update Prefs", Menu.GetLastCommand());
+		Host.Click(Drawn("Site").rect);
+		Host.Step();
+		Assert.Equal("http://site.example", Host.OpenedUrls[0]);
+		Host.Click(Drawn("Quit").rect);
+		Host.Step();
+		Assert.Equal("quit now", Menu.GetLastCommand());
+		Host.Click(Drawn("Full").rect);
+		Host.Step();
+		Assert.True(Screen.fullScreen);
+
+		Host.Click(Drawn("Options").rect);
+		Host.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Null(Host.Find("Back"));
+		Host.Run(0.3f);
+		Drawn("gear");
+		Host.Slide(4);
+		Host.Click(Drawn("Back").rect);
+		Host.Step();
+		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);
+		Host.Run(0.3f);
+		Drawn("Main Menu");
+		menu.LoadMenu("nothing", TransitionType.none);
+		Host.Step();
+		Drawn("Main Menu");
+		menu.LoadMenu("other", TransitionType.none);
+		Assert.Equal(1f, Time.timeScale);
+
+		menu.LoadMenu("main", TransitionType.none);
+		Host.Run(0.1f);
+		Host.Click(Drawn("Play").rect);
+		Host.Step();
+		Assert.False(Menu.visible);
+		Host.Run(0.2f);
+		Assert.Equal("Area1", Application.loadedLevelName);
+		Assert.True(Menu.visible);
+		Assert.True(menu);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AMenuFileBesideTheDataFolderWinsAndASecondMenuGoes()
+	{
+		string file = Path.Combine(Host.DataPath, "../..", "menu.txt");
+		File.WriteAllText(file, "[main]\r\nbutton: From_File x\r\n");
+		Scene();
+		Host.Run(0.3f);
+		File.Delete(file);
+		Assert.Equal("From File", Host.Draws[0].text);
+		Menu second = Add<Menu>("Second");
+		Host.Step();
+		Assert.False(second);
+	}
+
+	[Fact]
+	public void LayoutSpecsControlTypesTextFilesAndTransitions()
+	{
+		MenuLayout layout = new MenuLayout("vertical,right,bottom,1,2,30,40,5");
+		Assert.Equal(new object[] { LayoutType.vertical, HorizontalPinning.right, VerticalPinning.bottom, new Vector2(1, 2), 30, 40, 5 },
+			new object[] { layout.buttonLayout, layout.horizontalPinning, layout.verticalPinning, layout.topLeft, layout.width, layout.height, layout.spacing });
+		layout.AutoScale();
+		layout.AutoScale();
+		Assert.Equal(60, layout.width);
+		Assert.Equal(new Vector2(2, 4), layout.topLeft);
+		MenuLayout odd = new MenuLayout("vertical,left");
+		Assert.Equal(LayoutType.horizontal, odd.buttonLayout);
+		Assert.Equal(480, odd.width);
+		Host.ScreenWidth = 480;
+		odd.AutoScale();
+		Assert.Equal(480, odd.width);
+		Assert.Throws<System.FormatException>(() => new MenuLayout("vertical,left,top,a,2,3,4,5"));
+
+		Assert.Equal(ControlType.onOffSwitch, MenuControl.Type("toggle"));
+		Assert.Equal(ControlType.joystick, MenuControl.Type("joystick"));
+		Assert.Equal(ControlType.unknown, MenuControl.Type("Button"));
+		Assert.Equal(new[] { "a", "b" }, new MenuControl(ControlType.slider, "go", "a,b").parameters);
+
+		TextFile text = (TextFile)ScriptableObject.CreateInstance(typeof(TextFile));
+		text.Save("saved.txt", "one\r\ntwo\n");
+		Assert.Equal("one\ntwo", text.Load("saved.txt"));
+		text.Create("made.txt");
+		text.Append("a");
+		text.AppendLine("b");
+		text.Close();
+		Assert.Equal("ab\n", File.ReadAllText(Path.Combine(Host.DataPath, "../..", "made.txt")));
+		Assert.Equal(string.Empty, text.Load("missing.txt"));
+
+		UITransition transition = new UITransition(1, new Vector2(100, 0), 0, true);
+		Host.Step(0.5f);
+		transition.Update();
+		Assert.Equal(new Vector2(25, 0), transition.newOffset);
+		Host.Step(0.6f);
+		transition.Update();
+		Assert.Equal(Vector2.zero, transition.newOffset);
+		Assert.Equal(new Vector2(-100, 0), transition.oldOffset);
+		Assert.Equal(1f, transition.newAlpha.a);
+		Assert.Equal(0f, transition.oldAlpha.a);
+		Assert.False(transition.removeOldControlsWhenDone);
+	}
+
+	public class Listener : MonoBehaviour
+	{
+		public Message heard;
+		void _LevelUp(Message m) { heard = m; }
+		void _AreaEffect(Message m) { heard = m; }
+	}
+
+	[Fact]
+	public void MessagesReachTaggedListenersThroughTheMessenger()
+	{
+		Listener listener = Add<Listener>("Listener");
+		listener.tag = "gameplay";
+		Listener other = Add<Listener>("Other");
+		new MessageLevelUp();
+		Assert.Null(listener.heard);
+		Add<Messenger>("Messenger");
+		MessageLevelUp up = new MessageLevelUp();
+		Assert.Same(up, listener.heard);
+		Assert.Null(other.heard);
+		MessageAreaEffect blast = new MessageAreaEffect(other.gameObject, 5, 2, 1);
+		Assert.Same(blast, listener.heard);
+		Assert.Equal("_AreaEffect", blast.functionName);
+		Assert.Equal(new[] { "_AR", "_LevelFinish", "_LevelStart", "_NewTarget", "_Teleport" },
+			new[] { new MessageAR().functionName, new MessageLevelFinish().functionName, new MessageLevelStart().functionName, new MessageNewTarget().functionName, new MessageTeleport().functionName });
+		NoErrors();
+	}
+}
