@@ -68,9 +68,10 @@ public class MenuTests : EngineTest
 		Host.Run(0.3f);
 		Drawn("gear");
 		Host.Slide(4);
-		Host.Click(Drawn("Back").rect);
 		Host.Step();
 		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);
+		Host.Click(Drawn("Back").rect);
+		Host.Step();
 		Host.Run(0.3f);
 		Drawn("Main Menu");
 		menu.LoadMenu("nothing", TransitionType.none);
