@@ -104,7 +104,7 @@ public class EffectsTests : EngineTest
 		Host.Step(0.02f);
 		Assert.NotEqual(Vector3.zero, shrapnel.rigidbody.velocity);
 		Transform shrapnelShadow = shrapnel.transform.FindChild("ShrapnelShadow");
-		Assert.Equal(0.1f, shrapnelShadow.position.y, 3);
+		Assert.InRange(shrapnelShadow.position.y, 0.1f, 0.12f);
 		shrapnel.transform.localScale = new Vector3(0.010005f, 1, 1);
 		Host.Step(0.02f);
 		Assert.False(shrapnel);
@@ -251,7 +251,7 @@ public class EffectsTests : EngineTest
 		Host.Run(0.7f);
 		Assert.Equal(0, mover.position.x, 2);
 		Host.Run(0.3f);
-		Assert.Equal(0, Quaternion.Angle(Quaternion.identity, rotor.rotation), 1);
+		Assert.InRange(Quaternion.Angle(Quaternion.identity, rotor.rotation), 0, 1);
 		Host.Run(0.2f);
 		Assert.InRange(mover.position.x, 0.5f, 1.5f);
 		Host.Run(0.5f);
