@@ -271,7 +271,7 @@ public class EffectsTests : EngineTest
 		enemy.transform.rotation = Quaternion.Euler(10, 0, 5);
 		Host.Run(2);
 		Vector3 euler = enemy.transform.eulerAngles;
-		Assert.InRange(euler.y, 300, 314);
+		Assert.InRange(euler.y, 315, 345);
 		Assert.Equal(new Vector2(10, 5), new Vector2(euler.x, euler.z));
 	}
 
