@@ -13,50 +13,46 @@ public static class Program
 		Host.Reset();
 		Scenes.Register();
 		Host.LoadScene("TitleScreen");
-		Host.Run(1);
-		Show();
+		Frame(1);
+		UIPanelManager panels = (UIPanelManager)GameObject.Find("Panels").GetComponent(typeof(UIPanelManager));
+		Console.WriteLine("[TitleScreen] shows {0}; the player presses Area1", panels.CurrentPanel.name);
 		GameObject.Find("TitleScripts").SendMessage("Area1");
-		Host.Step();
-		Show();
-		Host.Step();
-		Show();
+		Frame();
+		Frame();
 
 		GunDetectorScreen screen = (GunDetectorScreen)GameObject.Find("ARCamera").GetComponent(typeof(GunDetectorScreen));
-		float scanned = 0;
-		while (screen.guiToShow == 0 && scanned < (args.Length > 0 ? 8 : 2))
+		for (float scanned = 0; screen.guiToShow == 0 && scanned < (args.Length > 0 ? 8 : 2); scanned += 0.05f)
 		{
 			Thread.Sleep(50);
 			Host.Step(0.05f);
-			scanned += 0.05f;
 		}
-		Host.Run(0.2f);
-		Show();
+		Frame(0.2f);
 		if (screen.guiToShow == 0)
 		{
+			Console.WriteLine("[GunScanner] no gun read; the player presses No-gun");
 			Host.Click(Host.Find("btnNoRayGun").Value.rect);
-			Host.Run(0.5f);
-			Show();
+			Frame(0.2f);
 		}
+		Console.WriteLine("[GunScanner] the player presses Play");
 		Host.Click(Host.Find("btnPlay").Value.rect);
-		Host.Step();
-		Show();
-		Host.Step();
-		Host.Step();
-		Show();
+		Frame();
+		Frame();
+		Frame();
 
 		Gun_Controller gun = (Gun_Controller)GameObject.Find("Gun").GetComponent(typeof(Gun_Controller));
-		Console.WriteLine("Area1 set up gun {0}: body {1}, front {2}, top {3}, fire rate {4}",
-			GlobalVariables.GunNumber, Scenes.Shown(gun.GunBody), Scenes.Shown(gun.GunAttachmentFront), Scenes.Shown(gun.GunAttachmentTop), Gun_Controller.GunFireRate);
-		Show();
-		return 0;
+		Console.WriteLine("[Area1] gun {0}: body {1}, front {2}, top {3}, fire rate {4}", GlobalVariables.GunNumber,
+			Scenes.Shown(gun.GunBody), Scenes.Shown(gun.GunAttachmentFront), Scenes.Shown(gun.GunAttachmentTop), Gun_Controller.GunFireRate);
+		foreach (string error in Host.Errors) Console.WriteLine("error: " + error);
+		return Host.Errors.Count == 0 ? 0 : 1;
 	}
 
-	private static void Show()
+	/// <summary>Runs frames for the given seconds and prints what the last one drew, and any level change.</summary>
+	private static void Frame(float seconds = 0)
 	{
-		foreach (string error in Host.Errors) Console.WriteLine("error: " + error);
-		Host.Errors.Clear();
-		Console.WriteLine("[{0}] drew: {1}", Application.loadedLevelName, string.Join(", ", Host.Draws.ConvertAll(d => d.kind + " " + (d.texture ?? d.text))));
-		foreach (UIPanelManager panels in Array.ConvertAll(GameObject.FindGameObjectsWithTag("Untagged"), g => (UIPanelManager)g.GetComponent(typeof(UIPanelManager))))
-			if (panels && panels.CurrentPanel) Console.WriteLine("[{0}] panel shown: {1}", Application.loadedLevelName, panels.CurrentPanel.name);
+		string level = Application.loadedLevelName;
+		Host.Run(Math.Max(seconds, 0.02f));
+		if (Host.Draws.Count > 0)
+			Console.WriteLine("[{0}] drew: {1}", level, string.Join(", ", Host.Draws.ConvertAll(d => d.kind + " " + (d.texture ?? d.text))));
+		if (Application.loadedLevelName != level) Console.WriteLine("loaded {0}", Application.loadedLevelName);
 	}
 }
