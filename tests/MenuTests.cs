@@ -6,7 +6,7 @@ public class MenuTests : EngineTest
 {
 	const string Definitions = "[main]\ntitle: Main_Menu\nlayout: vertical,left,top,10,10,200,300,10\nbackdrop: sky\n" +
 		"button: Play level Area1,main\nbutton: Options menu options\nbutton: Site url http://site.example\nbutton: Quit quit now\n" +
-		"button: Full fullscreen\ntoggle: Sound sound\nslider: Volume volume,x\neditfield: Name playername\nlabel: FPS _framerate\n" +
+		"button: Full fullscreen\nbutton: Ping message Recognizer(off)\ntoggle: Sound sound\nslider: Volume volume,x\neditfield: Name playername\nlabel: FPS _framerate\n" +
 		"whitespace: gap\naction: message Recognizer(on)\n[options]\naction: pause\nbutton: Back popmenu\nbutton: image(Icons/gear) menuback main\n" +
 		"slider: Quality _quality\n[other]\naction: resume";
 
@@ -60,13 +60,20 @@ public class MenuTests : EngineTest
 		Host.Click(Drawn("Full").rect);
 		Host.Step();
 		Assert.True(Screen.fullScreen);
+		Host.Click(Drawn("Ping").rect);
+		Host.Step();
+		Assert.Contains("Message: Recognizer( off )", Host.Log);
 
 		Host.Click(Drawn("Options").rect);
 		Host.Step();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Null(Host.Find("Back"));
 		Host.Run(0.3f);
-		Drawn("gear");
+		Host.Click(Drawn("gear").rect);
+		Host.Run(0.3f);
+		Drawn("Main Menu");
+		Host.Click(Drawn("Options").rect);
+		Host.Run(0.3f);
 		Host.Slide(4);
 		Host.Step();
 		Assert.Equal(QualityLevel.Beautiful, QualitySettings.currentLevel);

@@ -205,6 +205,13 @@ public class UiTests : EngineTest
 		Control("rootmenu;0,0,1,1").Action();
 		Host.Step();
 		Drawn("Main Menu");
+		string resources = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ui-resources", "UI", "extra");
+		System.IO.Directory.CreateDirectory(resources);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(resources, "picture.png"), "x");
+		Host.ResourcesPath = System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(resources));
+		Control("loadmenu=extra;0,0,1,1").Action();
+		Host.Step();
+		Drawn("picture");
 		Control("leveladd=Area1;0,0,1,1").Action();
 		Host.Step();
 		Host.Step();
