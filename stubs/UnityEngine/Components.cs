@@ -180,9 +180,9 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1;
 
-		public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
+		/// <summary>A unit mass.</summary>
+		public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }
 		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force)); }
 	}
 
@@ -280,15 +280,11 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object
-	{
-		public float length = 1;
-	}
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1;
-		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }

@@ -74,7 +74,6 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		public static bool HasKey(string key) { return Host.prefs.ContainsKey(key); }
-		public static void DeleteAll() { Host.prefs.Clear(); }
 		public static void SetInt(string key, int value) { Host.prefs[key] = value; }
 		public static void SetFloat(string key, float value) { Host.prefs[key] = value; }
 		public static void SetString(string key, string value) { Host.prefs[key] = value; }
@@ -159,16 +158,14 @@ namespace UnityEngine
 	{
 		private readonly byte[] data;
 		private readonly string path;
-		public string error;
 
 		public WWW(string url)
 		{
 			path = url.StartsWith("file://", StringComparison.Ordinal) ? url.Substring(7) : url;
-			if (File.Exists(path)) data = File.ReadAllBytes(path); else error = "Couldn't open file " + path;
+			if (File.Exists(path)) data = File.ReadAllBytes(path);
 			isDone = true;
 		}
 
-		public byte[] bytes { get { return data; } }
 		public Texture2D texture { get { return Texture2D.FromFile(path, data); } }
 		public override string ToString() { return "WWW " + path; }
 	}

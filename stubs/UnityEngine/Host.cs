@@ -66,7 +66,7 @@ namespace UnityEngine
 		public static int ScreenWidth = 960, ScreenHeight = 640;
 		public static bool FullScreen, IsEditor, MultiTouch;
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
-		public static string DataPath = Path.Combine(Path.GetTempPath(), "unity-standin", "Data");
+		public static string DataPath = Path.Combine(Path.GetTempPath(), "unity-standin", "Player", "Data");
 		public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin", "Persistent");
 		public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 

@@ -252,7 +252,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Host.coroutines.RemoveAll(c => c.owner == this); }
 
 		public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Time.time + time }); }
 
@@ -260,8 +259,6 @@ namespace UnityEngine
 		{
 			Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
 		}
-
-		public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

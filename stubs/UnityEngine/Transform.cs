@@ -45,8 +45,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parentTransform ? parentTransform.root : this; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Transform FindChild(string name)
 		{
@@ -58,8 +56,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public Transform Find(string name) { return FindChild(name); }
 
 		public IEnumerator GetEnumerator() { return ChildList().GetEnumerator(); }
 
