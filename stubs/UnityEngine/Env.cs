@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return Host.keysHeld.Contains(key) || Host.keysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Host.keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return Host.keysUp.Contains(key); }
-		public static bool GetMouseButton(int button) { return button == 0 && (Host.mouseHeld || Host.mouseDown); }
+		public static bool GetMouseButton(int button) { return button == 0 && Host.mouseDown; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Host.mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && Host.mouseUp; }
 		/// <summary>Screen coordinates: origin bottom left.</summary>

@@ -44,7 +44,7 @@ namespace UnityEngine
 
 		internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static Vector2 mouseGui;
-		internal static bool mouseHeld, mouseDown, mouseUp;
+		internal static bool mouseDown, mouseUp;
 		internal static readonly List<Touch> touches = new List<Touch>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static readonly HashSet<string> buttons = new HashSet<string>();
@@ -79,7 +79,7 @@ namespace UnityEngine
 			time = realTime = fixedTime = levelLoadTime = 0; deltaTime = 0; timeScale = 1; frame = 0; building = 0;
 			Log.Clear(); Errors.Clear(); OpenedUrls.Clear(); ClipsPlayedAtPoint.Clear(); Draws.Clear(); Gizmos.Clear();
 			QuitCalled = false; Breaks = 0; LoadedLevelName = string.Empty; LoadedLevel = 0;
-			ClearInput(); keysHeld.Clear(); mouseHeld = false; axes.Clear(); buttons.Clear();
+			ClearInput(); keysHeld.Clear(); axes.Clear(); buttons.Clear();
 			GUI.color = Color.white; GUI.focused = string.Empty; QualitySettings.currentLevel = QualityLevel.Good;
 			Directory.CreateDirectory(DataPath);
 			Directory.CreateDirectory(PersistentDataPath);
@@ -169,8 +169,6 @@ namespace UnityEngine
 		public static void Release(KeyCode key) { keysHeld.Remove(key); keysUp.Add(key); }
 		/// <summary>Moves the mouse, in GUI coordinates (origin top left).</summary>
 		public static void MoveMouse(float x, float y) { mouseGui = new Vector2(x, y); }
-		public static void PressMouse() { mouseHeld = true; mouseDown = true; }
-		public static void ReleaseMouse() { mouseHeld = false; mouseUp = true; }
 		/// <summary>A press and release at x, y (GUI coordinates) during the next frame.</summary>
 		public static void Click(float x, float y) { MoveMouse(x, y); mouseDown = mouseUp = true; }
 		public static void Click(Rect r) { Click(r.x + r.width / 2, r.y + r.height / 2); }
