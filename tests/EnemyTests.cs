@@ -3,22 +3,17 @@ using Xunit;
 
 public class EnemyTests : EngineTest
 {
-	GUI_Controller gui;
-	PlayerControl player;
 	Gate gate;
 
 	void Level()
 	{
-		Host.Build(() =>
+		PlayerScene(() =>
 		{
-			gui = BuildGui();
-			player = BuildPlayer();
 			gate = Add<Gate>("Gate");
 			gate.gameObject.AddComponent<Collider>();
 			gate.Enemies = 2;
 			gate.ElectricityFX = Make("Electricity", gate.gameObject);
 		});
-		Host.Step(0.02f);
 	}
 
 	static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0; return Vector3.Distance(a, b); }

@@ -109,6 +109,22 @@ public abstract class EngineTest
 		return enemy.transform;
 	}
 
+	protected GUI_Controller gui;
+	protected PlayerControl player;
+
+	/// <summary>A level's HUD and player (and what more adds), with a fire rate of 0.5 s, one frame in.</summary>
+	protected void PlayerScene(Action more = null)
+	{
+		Host.Build(() =>
+		{
+			gui = BuildGui();
+			player = BuildPlayer();
+			more?.Invoke();
+		});
+		Gun_Controller.GunFireRate = 0.5f;
+		Host.Step(0.02f);
+	}
+
 	/// <summary>The player as the Area scenes hold it, named and tagged Player.</summary>
 	protected static PlayerControl BuildPlayer()
 	{

@@ -57,20 +57,6 @@ public class GunTests : EngineTest
 		Assert.Equal("Panel_HUD", gui.PanelManager.CurrentPanel.name);
 	}
 
-	PlayerControl player;
-	GUI_Controller gui;
-
-	void PlayerScene()
-	{
-		Host.Build(() =>
-		{
-			gui = BuildGui();
-			player = BuildPlayer();
-		});
-		Gun_Controller.GunFireRate = 0.5f;
-		Host.Step(0.02f);
-	}
-
 	[Fact]
 	public void EditorKeysMoveTurnAndShoot()
 	{

@@ -3,8 +3,6 @@ using Xunit;
 
 public class LevelTests : EngineTest
 {
-	GUI_Controller gui;
-
 	void Areas()
 	{
 		Host.Scene("LoadingScreen", () => Make("Loading").AddComponent<LoadLevelAsync>());

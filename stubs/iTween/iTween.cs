@@ -46,12 +46,16 @@ public class iTween : MonoBehaviour
 		Transform t = target.transform;
 		Vector3 look = args["looktarget"] is Transform lookTransform ? lookTransform.position : (Vector3)args["looktarget"];
 		Quaternion goal = Quaternion.LookRotation(look - t.position);
-		Quaternion step = Quaternion.Slerp(t.rotation, goal, Time.deltaTime / Number(args, "time", 1));
+		float fraction = Time.deltaTime / Number(args, "time", 1);
+		Quaternion step = Quaternion.Slerp(t.rotation, goal, fraction);
 		Vector3 current = t.eulerAngles, turned = step.eulerAngles;
 		switch (args["axis"] as string)
 		{
 			case "x": t.eulerAngles = new Vector3(turned.x, current.y, current.z); break;
-			case "y": t.eulerAngles = new Vector3(current.x, Quaternion.Slerp(Quaternion.Euler(0, current.y, 0), Quaternion.Euler(0, goal.eulerAngles.y, 0), Time.deltaTime / Number(args, "time", 1)).eulerAngles.y, current.z); break;
+			case "y":
+				float yaw = Quaternion.Slerp(Quaternion.Euler(0, current.y, 0), Quaternion.Euler(0, goal.eulerAngles.y, 0), fraction).eulerAngles.y;
+				t.eulerAngles = new Vector3(current.x, yaw, current.z);
+				break;
 			case "z": t.eulerAngles = new Vector3(current.x, current.y, turned.z); break;
 			default: t.rotation = step; break;
 		}
