@@ -161,28 +161,43 @@ public class MenuTests : EngineTest
 
 	public class Listener : MonoBehaviour
 	{
-		public Message heard;
-		void _LevelUp(Message m) { heard = m; }
-		void _AreaEffect(Message m) { heard = m; }
+		public System.Collections.Generic.List<Message> heard = new System.Collections.Generic.List<Message>();
+		void _LevelUp(Message m) { heard.Add(m); }
+		void _AreaEffect(MessageAreaEffect m) { heard.Add(m); }
+		void _AR(Message m) { heard.Add(m); }
+		void _LevelFinish(Message m) { heard.Add(m); }
+		void _LevelStart(Message m) { heard.Add(m); }
+		void _NewTarget(Message m) { heard.Add(m); }
+		void _Teleport(Message m) { heard.Add(m); }
 	}
 
 	[Fact]
-	public void MessagesReachTaggedListenersThroughTheMessenger()
+	public void MessagesReachTaggedListenersThroughTheMessengerNextFrame()
 	{
 		Listener listener = Add<Listener>("Listener");
 		listener.tag = "gameplay";
 		Listener other = Add<Listener>("Other");
+		Listener asleep = Add<Listener>("Asleep");
+		asleep.tag = "gameplay";
+		asleep.gameObject.active = false;
 		new MessageLevelUp();
-		Assert.Null(listener.heard);
 		Add<Messenger>("Messenger");
-		MessageLevelUp up = new MessageLevelUp();
-		Assert.Same(up, listener.heard);
-		Assert.Null(other.heard);
-		MessageAreaEffect blast = new MessageAreaEffect(other.gameObject, 5, 2, 1);
-		Assert.Same(blast, listener.heard);
-		Assert.Equal("_AreaEffect", blast.functionName);
-		Assert.Equal(new[] { "_AR", "_LevelFinish", "_LevelStart", "_NewTarget", "_Teleport" },
-			new[] { new MessageAR().functionName, new MessageLevelFinish().functionName, new MessageLevelStart().functionName, new MessageNewTarget().functionName, new MessageTeleport().functionName });
+		Host.Step(0.02f);
+		Assert.Empty(listener.heard);
+		GameObject grenade = Make("grenade");
+		new MessageAreaEffect(grenade, 5, 2, 1.5f);
+		Assert.Empty(listener.heard);
+		Host.Step(0.02f);
+		MessageAreaEffect blast = Assert.IsType<MessageAreaEffect>(Assert.Single(listener.heard));
+		Assert.Equal("grenade", blast.origin.name);
+		Assert.Equal(new[] { 5f, 2f, 1.5f }, new[] { blast.range, blast.damage, blast.knockback });
+		listener.heard.Clear();
+		Message[] sent = { new MessageLevelUp(), new MessageAR(), new MessageLevelFinish(), new MessageLevelStart(), new MessageNewTarget(), new MessageTeleport() };
+		Host.Step(0.02f);
+		Assert.Equal(sent, listener.heard);
+		Assert.Equal(new[] { "_LevelUp", "_AR", "_LevelFinish", "_LevelStart", "_NewTarget", "_Teleport" }, System.Array.ConvertAll(sent, m => m.functionName));
+		Assert.Empty(other.heard);
+		Assert.Empty(asleep.heard);
 		NoErrors();
 	}
 }

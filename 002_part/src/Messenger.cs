@@ -1,12 +1,15 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// Delivers each Message to the objects tagged with its listenerType, calling its functionName
-/// with the message.
+/// Holds each Message it is sent and, on its next Update, delivers them in the order sent to the
+/// objects tagged with each one's listenerType, calling its functionName with the message.
 /// </summary>
 public class Messenger : MonoBehaviour
 {
 	public static Messenger instance;
+
+	private List<Message> held = new List<Message>();
 
 	void Awake()
 	{
@@ -15,7 +18,15 @@ public class Messenger : MonoBehaviour
 
 	public void Send(Message message)
 	{
-		foreach (GameObject listener in GameObject.FindGameObjectsWithTag(message.listenerType))
-			listener.SendMessage(message.functionName, message, SendMessageOptions.DontRequireReceiver);
+		held.Add(message);
+	}
+
+	void Update()
+	{
+		List<Message> sent = held;
+		held = new List<Message>();
+		foreach (Message message in sent)
+			foreach (GameObject listener in GameObject.FindGameObjectsWithTag(message.listenerType))
+				listener.SendMessage(message.functionName, message, SendMessageOptions.DontRequireReceiver);
 	}
 }
