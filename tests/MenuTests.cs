@@ -8,7 +8,8 @@ public class MenuTests : EngineTest
 		"button: Play level Area1,main\nbutton: Options menu options\nbutton: Site url http://site.example\nbutton: Quit quit now\n" +
 		"button: Full fullscreen\nbutton: Ping message Recognizer(off)\ntoggle: Sound sound\nslider: Volume volume,x\neditfield: Name playername\nlabel: FPS _framerate\n" +
 		"whitespace: gap\naction: message Recognizer(on)\n[options]\naction: pause\nbutton: Back popmenu\nbutton: image(Icons/gear) menuback main\n" +
-		"slider: Quality _quality\n[other]\naction: resume";
+		"slider: Quality _quality\n[other]\naction: resume\n[go]\nlayout: vertical,left,top,10,10,200,300,10\nbutton: Go menu b\nlabel: x\n" +
+		"[b]\nlayout: vertical,left,top,10,10,200,300,10\nlabel: one\ntoggle: Probe probe\nlabel: a\nlabel: b\nlabel: c\nlabel: d";
 
 	Menu menu;
 
@@ -38,7 +39,7 @@ public class MenuTests : EngineTest
 		Host.Run(0.2f);
 		Assert.Empty(Host.Draws);
 		Host.Run(0.1f);
-		Assert.Equal(new Rect(20, 20, 400, 600), new Rect(Drawn("Main Menu").rect.x, Drawn("Main Menu").rect.y, 400, 600));
+		Assert.Equal(new Rect(20, 20, 400, (600 + 20) / 12f - 20), Drawn("Main Menu").rect);
 		Assert.Equal("sky", Host.Draws[0].texture);
 		Assert.Contains("Message: Recognizer( on )", Host.Log);
 		Drawn("50 fps");
@@ -86,6 +87,15 @@ public class MenuTests : EngineTest
 		Drawn("Main Menu");
 		menu.LoadMenu("other", TransitionType.none);
 		Assert.Equal(1f, Time.timeScale);
+
+		menu.LoadMenu("go", TransitionType.none);
+		Host.Step();
+		Host.Click(Drawn("Go").rect);
+		Host.Step();
+		Assert.Equal(0, PlayerPrefs.GetInt("probe"));
+		Host.Step();
+		Drawn("one");
+		Drawn("Probe");
 
 		menu.LoadMenu("main", TransitionType.none);
 		Host.Run(0.1f);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: immediate-mode GUI and gizmos. Nothing is rendered: each call is
-// recorded in Host.Draws (Host.Gizmos), and a click the host queued makes the control under it answer.
+// recorded in Host.Draws (Host.Gizmos), and a click the host queued makes the first control under it
+// answer; that control uses the click, and no later control answers it that frame.
 namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
@@ -23,7 +24,11 @@ namespace UnityEngine
 			Host.drawing.Add(new Draw { kind = kind, rect = r, text = text, texture = texture ? texture.name : null, color = color });
 		}
 
-		private static bool Clicked(Rect r) { return Host.mouseUp && r.Contains(Host.mouseGui); }
+		private static bool Clicked(Rect r)
+		{
+			if (!Host.mouseUp || Host.clickUsed || !r.Contains(Host.mouseGui)) return false;
+			return Host.clickUsed = true;
+		}
 
 		public static void Label(Rect position, string text) { Record("label", position, text, null); }
 

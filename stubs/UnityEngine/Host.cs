@@ -44,7 +44,7 @@ namespace UnityEngine
 
 		internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static Vector2 mouseGui;
-		internal static bool mouseDown, mouseUp;
+		internal static bool mouseDown, mouseUp, clickUsed;
 		internal static readonly List<Touch> touches = new List<Touch>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static readonly HashSet<string> buttons = new HashSet<string>();
@@ -202,7 +202,7 @@ namespace UnityEngine
 
 		private static void ClearInput()
 		{
-			keysDown.Clear(); keysUp.Clear(); mouseDown = mouseUp = false; touches.Clear(); typed = null; slid = null;
+			keysDown.Clear(); keysUp.Clear(); mouseDown = mouseUp = clickUsed = false; touches.Clear(); typed = null; slid = null;
 		}
 
 		internal static void Register(GameObject go)
