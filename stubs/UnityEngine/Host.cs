@@ -249,12 +249,15 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type);
 			if (c is MonoBehaviour) SetSerializedDefaults(c, 0);
 			go.Attach(c);
-			if (!go.isAsset)
-			{
-				if (building > 0) pendingWake.Add(c);
-				else if (c is MonoBehaviour mb && go.live) Wake(mb);
-			}
+			if (!go.isAsset) WakeOrDefer(c);
 			return c;
+		}
+
+		/// <summary>Inside a Build the component wakes when the builder returns; otherwise now.</summary>
+		private static void WakeOrDefer(Component c)
+		{
+			if (building > 0) pendingWake.Add(c);
+			else if (c is MonoBehaviour mb && c.go.live) Wake(mb);
 		}
 
 		/// <summary>Unity's serializer gives serialized fields an empty array, an empty string or a new
@@ -449,10 +452,9 @@ namespace UnityEngine
 		private static void LoadNow(string name, bool additive)
 		{
 			if (!additive)
+			{
 				foreach (GameObject go in objects.ToArray())
 					if (!go.transform.parent && !go.keepOnLoad) DestroyNow(go);
-			if (!additive)
-			{
 				LoadedLevelName = name;
 				LoadedLevel = sceneNames.IndexOf(name);
 				levelLoadTime = time;
@@ -479,9 +481,7 @@ namespace UnityEngine
 			foreach (object copied in new List<object>(map.Values))
 				if (copied is Component c && !(c is Transform)) RemapFields(c, map);
 			foreach (Transform t in root.transform.Hierarchy())
-				foreach (Component c in t.go.components.ToArray())
-					if (building > 0) pendingWake.Add(c);
-					else if (c is MonoBehaviour mb && t.go.live) Wake(mb);
+				foreach (Component c in t.go.components.ToArray()) WakeOrDefer(c);
 			return (Object)map[original];
 		}
 

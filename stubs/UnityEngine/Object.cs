@@ -68,12 +68,7 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name)
-		{
-			this.name = name;
-			Attach(new Transform());
-			Host.Register(this);
-		}
+		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool asset)
 		{
