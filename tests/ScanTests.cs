@@ -104,6 +104,13 @@ public class ScanTests : EngineTest
 		Assert.Equal(18 + 3 + 2, screen.gunNum);
 		Host.Step();
 		Drawn("Weapon_23");
+
+		// Each range reports the colour of its hue; yellow ammo takes orange's place in the number.
+		screen = Scanner(Frame(480, 320, (155, 120, 150, 96, Blue), (310, 85, 100, 120, Yellow), (263, 207, 80, 95, Yellow)));
+		GunDetector detector = (GunDetector)screen.GetComponent(typeof(GunDetector));
+		Check(screen, 4);
+		Assert.Equal(new[] { GunDetector.GunPartColor.Blue, GunDetector.GunPartColor.Yellow, GunDetector.GunPartColor.Yellow }, new[] { detector.getBodyColor, detector.getNozzleColor, detector.getAmmoColor });
+		Assert.Equal(0 + 6 + 1, screen.gunNum);
 	}
 
 	[Fact]

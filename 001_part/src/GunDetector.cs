@@ -65,6 +65,8 @@ public class GunDetector : MonoBehaviour {
 	{
 	    // search again
 	    gunDetected = false;
+	    numTimesDetected = 0;
+	    lastNozzleColor = lastBodyColor = lastAmmoColor = GunPartColor.NotDetected;
 	}
 	
 	public GunPartColor getNozzleColor
@@ -172,7 +174,7 @@ public class GunDetector : MonoBehaviour {
 		ammoColorMap[1] = GunPartColor.Orange;
 		ammoColorMap[2] = GunPartColor.Red;
 		ammoColorMap[3] = GunPartColor.Red;
-		ammoColorMap[4] = GunPartColor.Orange;
+		ammoColorMap[4] = GunPartColor.Yellow;
 		
 		// body needs 4 sets of color ranges
 		int[,] body1LowerHSV = new int[,] {{165,70,80},{270,255,255}};
@@ -194,7 +196,7 @@ public class GunDetector : MonoBehaviour {
 			}
 		}
 		bodyColorMap = new GunPartColor[numBodyColors];
-		bodyColorMap[0] = GunPartColor.Yellow;
+		bodyColorMap[0] = GunPartColor.Blue;
 		bodyColorMap[1] = GunPartColor.Green;
 		bodyColorMap[2] = GunPartColor.Red;
 		bodyColorMap[3] = GunPartColor.Red;
@@ -255,7 +257,7 @@ public class GunDetector : MonoBehaviour {
 		
 		// valid value
 		if (maxValue == minValue) {
-			hsvValues[2] = maxValue;
+			hsvValues[2] = maxValue * 255;
 			return hsvValues;
 		}
 			

@@ -229,7 +229,7 @@ public class GunDetectorScreen : MonoBehaviour {
 			gunNum = 0;
 			
 			switch (gunDetector.getBodyColor) {
-				case GunDetector.GunPartColor.Yellow:
+				case GunDetector.GunPartColor.Blue:
 					imageNum = "1";
 					break;
 				case GunDetector.GunPartColor.Green:
@@ -268,6 +268,7 @@ public class GunDetectorScreen : MonoBehaviour {
 				case GunDetector.GunPartColor.Red:
 					imageNum = imageNum + "2";
 					break;
+				case GunDetector.GunPartColor.Yellow:
 				case GunDetector.GunPartColor.Orange:
 					imageNum = imageNum + "3";
 					gunNum = gunNum + 1;
