@@ -140,6 +140,7 @@ public class EffectsTests : EngineTest
 		RandomObject random = Add<RandomObject>("Random");
 		random.Obj = choices;
 		togglePresence toggle = Add<togglePresence>("Toggle");
+		toggle.gameObject.AddComponent<Renderer>();
 		RandomSpeed speeds = Add<RandomSpeed>("Speeds");
 		Animation animation = speeds.gameObject.AddComponent<Animation>();
 		Clip(animation, "Run");
@@ -158,6 +159,16 @@ public class EffectsTests : EngineTest
 		Host.Run(5.1f);
 		Assert.False(speeds);
 		foreach (AnimationState state in animation) Assert.True(state.enabled);
+		// The toggled object flickers and stays active.
+		System.Collections.Generic.List<bool> shown = new System.Collections.Generic.List<bool>();
+		for (int i = 0; i < 20; i++)
+		{
+			Host.Step(0.02f);
+			shown.Add(toggle.renderer.enabled);
+		}
+		Assert.True(toggle.gameObject.active);
+		Assert.Contains(true, shown);
+		Assert.Contains(false, shown);
 
 		LightningMaterial lightning = null;
 		Host.Build(() =>

@@ -104,7 +104,13 @@ public class EnemyAiTests : EngineTest
 	public void EachSensePerceivesAsItSays()
 	{
 		Scene(SenseType.vision);
+		// The ray reaches the hero's own collider, which does not block the view; a wall does.
+		hero.AddComponent<SphereCollider>().center = new Vector3(0, 0.5f, 0);
 		Assert.True(enemy.Perceives(hero.transform));
+		GameObject wall = Make("Wall");
+		wall.AddComponent<Collider>();
+		wall.transform.position = new Vector3(0, 0.5f, 5);
+		Assert.False(enemy.Perceives(hero.transform));
 		hero.transform.position = new Vector3(0, 0, -6);
 		Assert.True(enemy.Perceives(hero.transform));
 		hero.transform.position = new Vector3(0, 0, -10);
@@ -139,6 +145,17 @@ public class EnemyAiTests : EngineTest
 		Assert.True(enemy.animationTarget.IsPlaying("Stunned"));
 		Host.Run(0.6f);
 		Assert.Equal(AI_State_Interruption.none, enemy.interruption);
+
+		// A kill during either wait stays a kill when the wait ends.
+		foreach (string wait in new[] { "DestroyableHurt", "DestroyableStunned" })
+		{
+			Scene();
+			enemy.deathAnim.length = 2;
+			enemy.SendMessage(wait);
+			body.Hit(5);
+			Host.Run(0.6f);
+			Assert.Equal(AI_State_Interruption.dead, enemy.interruption);
+		}
 	}
 
 	[Fact]
@@ -170,5 +187,12 @@ public class EnemyAiTests : EngineTest
 		Host.Step();
 		Assert.False(hero);
 		Assert.False(body);
+
+		// A body left standing dies once, not on every physics step.
+		Scene();
+		body.corpse = Host.Prefab("Corpse").transform;
+		body.Hit(5);
+		Host.Run(0.2f);
+		Assert.Equal(2, Count("Corpse(Clone)"));
 	}
 }

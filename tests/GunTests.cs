@@ -40,6 +40,10 @@ public class GunTests : EngineTest
 		Host.Step();
 		Assert.Equal(0f, Time.timeScale);
 		Host.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Host.Release(KeyCode.Space);
+		Host.Press(KeyCode.Space);
+		Host.Step();
 		Assert.Equal(1f, Time.timeScale);
 	}
 
@@ -103,6 +107,8 @@ public class GunTests : EngineTest
 		Host.Step();
 		Assert.False(pickup);
 		Assert.Equal(new[] { true, true, true }, System.Array.ConvertAll(player.HealthMeter, p => p.active));
+		// At full health a pickup adds nothing, so four hits still kill.
+		Add<PickUp_Health>("Health").SendMessage("OnTriggerEnter", player.collider);
 
 		for (int hit = 1; hit <= 4; hit++)
 		{

@@ -120,10 +120,15 @@ public class LevelTests : EngineTest
 		{
 			Host.Reset();
 			TextTimer countDown = Timer(TimerType.CountDown, (DisplayType)d, 125), countUp = Timer(TimerType.CountUp, (DisplayType)d, 125);
-			Host.Run(0.52f);
+			Host.Run(0.54f);
 			Assert.Equal(down[d], countDown.TextDisplay.Text);
 			Assert.Equal(up[d], countUp.TextDisplay.Text);
 		}
+		// A timer that waits to be begun shows its starting time.
+		TextTimer waiting = Timer(TimerType.CountDown, DisplayType.MinutesWithSeconds, 125);
+		waiting.StartOnLevelLoad = false;
+		Host.Step();
+		Assert.Equal("2:05", waiting.TextDisplay.Text);
 	}
 
 	[Fact]

@@ -97,6 +97,8 @@ public class MenuTests : EngineTest
 		Drawn("one");
 		Drawn("Probe");
 
+		// A level button from a menu opened over a pause still loads the level and the menu.
+		menu.LoadMenu("options", TransitionType.none);
 		menu.LoadMenu("main", TransitionType.none);
 		Host.Run(0.1f);
 		Host.Click(Drawn("Play").rect);

@@ -187,6 +187,15 @@ public class UiTests : EngineTest
 		Assert.Equal(new[] { "Go", "kept", "3", "50 fps" }, new[] { draws[7].text, draws[6].text, draws[5].text, draws[4].text });
 		Assert.Equal(new Rect(250, 100, 50, 10), draws[3].rect);
 		Assert.Equal(new[] { 500f, 480f, 460f }, draws.FindAll(d => d.texture == "bar" && d.rect.width == 20).ConvertAll(d => d.rect.x).ToArray());
+		// A label is drawn over its control's image.
+		ui.controls = new[] { Control("label='Over';0,0,10,10", bar) };
+		Host.Step();
+		Assert.Equal(new[] { "bar", null }, Host.Draws.ConvertAll(d => d.texture).ToArray());
+		// A transition starts new controls at the initial alpha and old ones where they stand.
+		UITransition transition = new UITransition(1, new Vector2(100, 0), 0.2f, false);
+		transition.Update();
+		Assert.Equal(new[] { 0.2f, 1 }, new[] { transition.newAlpha.a, transition.oldAlpha.a });
+		Assert.Equal(Vector2.zero, transition.oldOffset);
 
 		GameObject target = Make("Target");
 		target.AddComponent<GameManager>();
@@ -232,6 +241,17 @@ public class UiTests : EngineTest
 		Host.Step();
 		Assert.Equal(0.7071f, UI.Joystick(UIJoystick.keyboard).x, 3);
 		Assert.Equal(new Vector2(0.5f, 0), UI.Joystick(UIJoystick.mouse));
+		// A second UI goes at once and leaves the joysticks alone.
+		Host.Build(() => Make("UI2").AddComponent<UI>().defaultSettings = new DefaultValue[0]);
+		Host.Step();
+		Assert.False(GameObject.Find("UI2"));
+		Assert.Equal(0.7071f, UI.Joystick(UIJoystick.keyboard).x, 3);
+		// Relative mode follows its preference.
+		UIControl relative = Control("joystick=mouse,10,relative;0,0,1,1");
+		Assert.False(relative.joystickRelative);
+		PlayerPrefs.SetInt("relative", 1);
+		relative.PrefsUpdate();
+		Assert.True(relative.joystickRelative);
 
 		UIControl stick = Control("pin=0,0;joystick=mouse,10;100,100,120,120");
 		ui.controls = new[] { stick };

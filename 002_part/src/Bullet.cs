@@ -46,8 +46,7 @@ public class Bullet : MonoBehaviour
 			eulerAngles.y = (float)num;
 			this.transform.eulerAngles = eulerAngles;
 		}
-		// ParticleObj must have at least one element to index here.
-		if (this.ParticleObj[0])
+		if (this.ParticleObj.Length > 0 && this.ParticleObj[0])
 		{
 			for (int i = 0; i < this.ParticleObj.Length; i++)
 			{

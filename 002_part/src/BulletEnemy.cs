@@ -30,8 +30,8 @@ public class BulletEnemy : MonoBehaviour
 
 	public void OnCollisionEnter(Collision collision)
 	{
-		// Whatever it touches gets TakeDamage with no argument, and the bullet is gone either way.
-		collision.gameObject.SendMessage("TakeDamage");
+		// Whatever it touches may take damageAmount, and the bullet is gone either way.
+		collision.gameObject.SendMessage("TakeDamage", this.damageAmount, SendMessageOptions.DontRequireReceiver);
 		UnityEngine.Object.Destroy(this.gameObject);
 	}
 }

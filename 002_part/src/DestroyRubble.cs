@@ -19,6 +19,8 @@ public class DestroyRubble : MonoBehaviour {
 		int i = 0;
 		for (; (i < particleEmitters.Length); i++) {
 			particleEmitters[i].emit = false;
+		}
+		if (i > 0) {
 			yield return new WaitForSeconds(maxTime);
 			Destroy(gameObject);
 		}

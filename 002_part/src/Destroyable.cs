@@ -46,6 +46,8 @@ public class Destroyable : MonoBehaviour
 
 	public void Die()
 	{
+		// Once dead, FixedUpdate stops, so Die is not repeated each physics step.
+		this.enabled = false;
 		if (this.corpse)
 		{
 			UnityEngine.Object.Instantiate(this.corpse, this.transform.position, this.transform.rotation);

@@ -174,10 +174,10 @@ public class Enemy_OLD : MonoBehaviour {
 
 		hasRaycast						= true;
 
-		// Any collider hit within the distance counts as blocking. The hit is kept for the yellow
-		// gizmo.
+		// Any collider hit within the distance counts as blocking, save the target's own. The hit is
+		// kept for the yellow gizmo.
 		return (Physics.Raycast(source, direction, out lastAIRaycastHit, magnitude))
-			? false
+			? lastAIRaycastHit.transform == t
 			: true;
 	}
 
@@ -561,7 +561,7 @@ public class Enemy_OLD : MonoBehaviour {
 			animationTarget.Play(hurtAnim.name);
 			yield return new WaitForSeconds(hurtAnim.length);
 			
-			interruption		= AI_State_Interruption.none;
+			if (interruption != AI_State_Interruption.dead) interruption = AI_State_Interruption.none;
 		}
 	}
 	
@@ -578,7 +578,7 @@ public class Enemy_OLD : MonoBehaviour {
 			
 			yield return new WaitForSeconds(stunnedAnim.length);
 			
-			interruption		= AI_State_Interruption.none;
+			if (interruption != AI_State_Interruption.dead) interruption = AI_State_Interruption.none;
 		}
 	}
 	

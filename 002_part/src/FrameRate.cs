@@ -16,8 +16,10 @@ public class FrameRate : MonoBehaviour
 
     public virtual void Update()
     {
+        // A paused frame has no time to divide by, so it is left out.
+        if (Time.deltaTime == 0f) return;
         timeleft -= Time.deltaTime;
-        // Sums per-frame rates scaled by timeScale, so 60 fps at timeScale 0.5 reads 30.
+        // timeScale over the scaled deltaTime is the real rate, whatever the time scale.
         accum += Time.timeScale / Time.deltaTime;
         frames++;
         // Shows the mean once the interval runs out.

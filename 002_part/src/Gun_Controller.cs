@@ -30,9 +30,8 @@ public class Gun_Controller : MonoBehaviour
 
     public virtual void Update()
     {
-        // Checked every frame while the key is held, so holding Space flips the pause state on
-        // each frame.
-        if (Input.GetKey(KeyCode.Space))
+        // Each press of Space flips the pause state once.
+        if (Input.GetKeyDown(KeyCode.Space))
         {
             if (Time.timeScale >= 0.9f) Time.timeScale = 0f; else Time.timeScale = 1f;
         }

@@ -330,7 +330,7 @@ public class Menu : MonoBehaviour
 		visible = false;
 		asyncLevelLoad = Application.LoadLevelAsync (tokens[0]);
 		while (!asyncLevelLoad.isDone) {
-			yield return new WaitForSeconds (0.1f);
+			yield return null;
 		}
 		asyncLevelLoad = null;
 		if (tokens.Length > 1) 

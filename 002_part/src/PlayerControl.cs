@@ -279,7 +279,7 @@ public class PlayerControl : MonoBehaviour
     /// Leaving 1 HP ends the blink, so the material is reset here.
     /// </summary>
     public virtual void HealthPickUp() {
-        HitPoints++;
+        if (HitPoints < 4) HitPoints++;
         print("Health PickUp " + HitPoints);
         PlayerMesh.renderer.material = BaseMaterial;
         GUI_obj.SendMessage("Health");

@@ -83,11 +83,11 @@ public class Spawn : MonoBehaviour
             if (spawnActive && Spawn.totalSpawnBudget > 0) {
                 for (System.Int32 i = 0; i < activeSpawns.Length; ++i) {
                     if (!activeSpawns[i]) {
-                        Vector3 position = Random.onUnitSphere * spawnRadius;
+                        Vector3 position = Random.onUnitSphere;
                         position.y = 0;
-                        // The offset is flattened and normalized to one unit; a straight-up sample
+                        // The offset is flattened and set to spawnRadius; a straight-up sample
                         // becomes zero.
-                        position.Normalize();
+                        position = position.normalized * spawnRadius;
 
                         activeSpawns[i] = Instantiate(spawns[Random.Range(0, spawns.Length)], transform.position + position, transform.rotation) as Transform;
                         Vector3 angles = activeSpawns[i].eulerAngles;

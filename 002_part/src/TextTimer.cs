@@ -18,7 +18,7 @@ public class TextTimer : MonoBehaviour {
     //-----------------------------------------------
     // Privates
     //-----------------------------------------------
-    private int startTime;
+    private float startTime;
     private int Minutes = 0;
     private float currentTime = 0;
     private string displayTime;
@@ -37,17 +37,14 @@ public class TextTimer : MonoBehaviour {
     {
         TimerActive = true; // Activate Timer
         Minutes = 0; // Reset Minutes
-        // Whole seconds only: a start at time 3.7 counts from 3, so the first reading already
-        // shows 0.7 seconds elapsed.
-        startTime = (int)Time.time; // Get the start time
+        startTime = Time.time; // Get the start time
         // Count-up always restarts from zero, discarding any length set in the inspector.
         if (type == TimerType.CountUp) TimerLengthInSeconds = 0;
     }
 
     public void DisplayProperTime()
     {
-        // Shows the starting value before the timer runs; Minutes is never derived here, so minute
-        // formats show whatever Minutes already held.
+        // Shows the starting value before the timer runs.
         switch (type)
         {
             case TimerType.CountUp: // countup Timer Starts @ 0
@@ -57,6 +54,7 @@ public class TextTimer : MonoBehaviour {
                 currentTime = TimerLengthInSeconds;
                 break;
         }
+        Minutes = (int)(currentTime / 60);
         switch (display)
         {
             case DisplayType.Seconds: // Seconds Display
@@ -82,6 +80,7 @@ public class TextTimer : MonoBehaviour {
                 displayTime = string.Format("{0}:{1:00.00}", Minutes, currentTime);
                 break;
         }
+        TextDisplay.Text = displayTime;
     }
 	
     //-----------------------------------------------

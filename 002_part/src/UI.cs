@@ -43,7 +43,7 @@ public class UI : MonoBehaviour {
 	/// </summary>
 	public void Awake () {
 		if (globalSingleton) {
-			if (singleton) Destroy(gameObject);
+			if (singleton) { Destroy(gameObject); return; }
 			else {
 				singleton = true;
 				globalUI = this;

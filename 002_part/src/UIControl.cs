@@ -395,10 +395,7 @@ public class UIControl {
 
 		// The following are backwards-compatibility values moved from string to int.
 		if (!String.IsNullOrEmpty(joystickRelativeVariable)) {
-			// Any non-empty value turns relative mode on without reading prefs; clearing the name
-			// makes this happen once, and later calls never turn it off.
-			joystickRelative = (String.IsNullOrEmpty(joystickRelativeVariable) ? false : true);
-			joystickRelativeVariable = String.Empty;
+			joystickRelative = !(PlayerPrefs.GetInt(joystickRelativeVariable) == 0);
 		}
 		if (!string.IsNullOrEmpty(joystickAutoVariable))
 			joystickAuto = !(PlayerPrefs.GetInt(joystickAutoVariable) == 0);
@@ -550,32 +547,13 @@ public class UIControl {
 			if (grow != 1) {
 				gui.width *= grow;
 				gui.height *= grow;
-				gui.x -= (grow - 1) * gui.width * 0.5F;
-				gui.y -= (grow - 1) * gui.height * 0.5F;
+				gui.x -= (grow - 1) * rect.width * 0.5F;
+				gui.y -= (grow - 1) * rect.height * 0.5F;
 			}
 		} else if (within) // Finger on control.
 			GUI.color = opacityHover;
 		else // Default.
 			GUI.color = opacity;
-		
-		// Labels use the unscaled rect, so they do not grow when pressed, and are drawn before the
-		// image, which paints over them.
-		if (!String.IsNullOrEmpty(label))
-			if (labelIsConstant)
-				GUI.Label(rect, label); // Rich text supported for constant.
-			else {
-				switch (label) {
-					// "_framerate" is a reserved label name and is not a prefs key.
-					case "_framerate":
-						GUI.Label(rect, UI.frameRate);
-						break;
-					default:
-						// A missing numeric key shows 0.
-						if (labelIsNumeric) GUI.Label(rect, "" + PlayerPrefs.GetInt(label));
-						else GUI.Label(rect, PlayerPrefs.GetString(label));
-						break;
-				}
-			}
 		
 		if (image) {
 			if (!String.IsNullOrEmpty(gaugeVariable)) {
@@ -608,6 +586,25 @@ public class UIControl {
 			} else
 				GUI.DrawTexture(gui, image);
 		}
+		
+		// Labels use the unscaled rect, so they do not grow when pressed, and are drawn after the
+		// image, over it.
+		if (!String.IsNullOrEmpty(label))
+			if (labelIsConstant)
+				GUI.Label(rect, label); // Rich text supported for constant.
+			else {
+				switch (label) {
+					// "_framerate" is a reserved label name and is not a prefs key.
+					case "_framerate":
+						GUI.Label(rect, UI.frameRate);
+						break;
+					default:
+						// A missing numeric key shows 0.
+						if (labelIsNumeric) GUI.Label(rect, "" + PlayerPrefs.GetInt(label));
+						else GUI.Label(rect, PlayerPrefs.GetString(label));
+						break;
+				}
+			}
 	}
 
 }

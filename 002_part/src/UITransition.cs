@@ -42,9 +42,9 @@ public class UITransition
             float dx = (1 - cx) * (1 - cx);
             float ex = 1 - dx;
             newOffset = dx * initialOffset;
-            newAlpha = new UnityEngine.Color(1, 1, 1, initalAlpha * ex + dx);
-            oldOffset = new UnityEngine.Vector2(0, 0) - newOffset;
-            oldAlpha = new UnityEngine.Color(1, 1, 1, ex + initalAlpha * dx);
+            newAlpha = new UnityEngine.Color(1, 1, 1, initalAlpha * dx + ex);
+            oldOffset = new UnityEngine.Vector2(0, 0) - ex * initialOffset;
+            oldAlpha = new UnityEngine.Color(1, 1, 1, dx + initalAlpha * ex);
         }
         else
         {

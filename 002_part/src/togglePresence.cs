@@ -11,11 +11,13 @@ public class togglePresence : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// While activated, each frame has an even chance of showing or hiding the object.
+	/// While activated, each frame has an even chance of showing or hiding the object's renderers;
+	/// the object stays active, so it keeps getting Update.
 	/// </summary>
 	public void Update () {
 		if (activated) {
-			gameObject.SetActiveRecursively(UnityEngine.Random.value > 0.5f);
+			bool shown = UnityEngine.Random.value > 0.5f;
+			foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = shown;
 		}
 
 	}

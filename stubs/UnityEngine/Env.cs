@@ -104,6 +104,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
+		public Transform transform;
 	}
 
 	public struct LayerMask
@@ -111,13 +112,30 @@ namespace UnityEngine
 		public int value;
 	}
 
-	/// <summary>No geometry is rebuilt: a ray never hits.</summary>
+	/// <summary>No meshes are rebuilt: each enabled collider is a sphere, a SphereCollider's own centre
+	/// and radius, else half a unit about its object. As in Unity, a ray that starts inside a collider
+	/// does not hit it.</summary>
 	public static class Physics
 	{
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = default(RaycastHit);
-			return false;
+			float nearest = distance;
+			Vector3 d = direction.normalized;
+			foreach (GameObject go in Host.Live())
+				foreach (Component c in go.components)
+				{
+					if (!(c is Collider collider) || !collider.enabled) continue;
+					SphereCollider sphere = c as SphereCollider;
+					Vector3 to = (sphere ? go.transform.TransformPoint(sphere.center) : go.transform.position) - origin;
+					float r = sphere ? sphere.radius : 0.5f, along = Vector3.Dot(to, d), off = to.sqrMagnitude - along * along;
+					if (to.sqrMagnitude <= r * r || along < 0 || off > r * r) continue;
+					float at = along - Mathf.Sqrt(r * r - off);
+					if (at > nearest) continue;
+					nearest = at;
+					hitInfo = new RaycastHit { point = origin + d * at, transform = go.transform };
+				}
+			return hitInfo.transform;
 		}
 	}
 

@@ -203,6 +203,15 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 
+		/// <summary>Components of type T on this object and its active descendants.</summary>
+		public T[] GetComponentsInChildren<T>() where T : Component
+		{
+			List<T> all = new List<T>();
+			foreach (Transform t in transform.Hierarchy())
+				if (t.go.activeSelf) foreach (Component c in t.go.components) if (c is T found) all.Add(found);
+			return all.ToArray();
+		}
+
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
