@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -95,7 +94,7 @@ public class GUI_Controller : MonoBehaviour
         PanelManager.BringIn("Panel_LevelFinish");
         Sound_Victory.audio.Play();
         Sound_SoundTrack.audio.Stop();
-        Debug.Log(RuntimeServices.op_Addition("Time finished: ", Timer.LB_time));
+        Debug.Log("Time finished: " + Timer.LB_time);
         // A time of zero or less is never posted.
         if (Timer.LB_time > 0)
         {
@@ -114,7 +113,7 @@ public class GUI_Controller : MonoBehaviour
 
     public virtual void AreaComplete(int number)
     {
-        Text_AreaComplete.Text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Area ", number), " Complete!");
+        Text_AreaComplete.Text = "Area " + number + " Complete!";
         AreaComplete_obj.animation.Play();
         Sound_Victory.audio.Play();
     }
@@ -128,7 +127,7 @@ public class GUI_Controller : MonoBehaviour
     {
         LevelPoints += amount;
         // Adding to "" turns the total into text, e.g. 150 becomes "150".
-        Text_Points.Text = RuntimeServices.op_Addition("", LevelPoints);
+        Text_Points.Text = "" + LevelPoints;
     }
 
     public virtual void HUD()

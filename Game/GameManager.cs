@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -58,8 +57,8 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.SetInt("max_level_completed", whichLevel);
         // The key is built per level, e.g. level 3 gives "level_3_highscore"; a missing key counts
         // as 0.
-        if (PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("level_", whichLevel), "_highscore"), 0) < PlayerPrefs.GetInt("score"))
-            PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("level_", whichLevel), "_highscore"),
+        if (PlayerPrefs.GetInt("level_" + whichLevel + "_highscore", 0) < PlayerPrefs.GetInt("score"))
+            PlayerPrefs.SetInt("level_" + whichLevel + "_highscore",
                 PlayerPrefs.GetInt("score"));
         Time.timeScale = 0f;
         UI ui = UI.GlobalUI();
@@ -76,7 +75,7 @@ public class GameManager : MonoBehaviour
     {
         if ((bool)recognizer && (bool)player_camera)
         {
-            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Recognizer [", setting), "] "), Time.timeSinceLevelLoad));
+            Debug.Log("Recognizer [" + setting + "] " + Time.timeSinceLevelLoad);
             // Any value other than "on" switches to the player camera, and "on" does nothing while
             // usingARRecognizer is false.
             if (setting == "on")
@@ -95,7 +94,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            Debug.Log(RuntimeServices.op_Addition("Error -- missing recognizer or player_camera ", Time.timeSinceLevelLoad));
+            Debug.Log("Error -- missing recognizer or player_camera " + Time.timeSinceLevelLoad);
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -40,7 +39,7 @@ public class Gun_Controller : MonoBehaviour
             // Left Shift steps through builds 0 to 26, wrapping back to 0 after 26.
             GlobalVariables.GunNumber++;
             if (GlobalVariables.GunNumber > 26) GlobalVariables.GunNumber = 0;
-            Debug.Log(RuntimeServices.op_Addition("Gun number ", GlobalVariables.GunNumber));
+            Debug.Log("Gun number " + GlobalVariables.GunNumber);
             UpdateGun();
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -16,13 +15,13 @@ public class HelperProfile : MonoBehaviour
     public virtual void OnEnable()
     {
         // Reads a key such as "PlayerName_2"; a missing key shows an empty name.
-        ProfileName.Text = PlayerPrefs.GetString(RuntimeServices.op_Addition("PlayerName_", ProfileNumber));
+        ProfileName.Text = PlayerPrefs.GetString("PlayerName_" + ProfileNumber);
     }
 
     public virtual void ProfileSelected()
     {
         // A missing key reads as 0, so a slot that was never saved starts a new profile.
-        if (PlayerPrefs.GetInt(RuntimeServices.op_Addition("PlayerContinue_", ProfileNumber)) == 0) RunTimeScripts.SendMessage("NewProfile", ProfileNumber); else RunTimeScripts.SendMessage("ContinueProfile", ProfileNumber);
+        if (PlayerPrefs.GetInt("PlayerContinue_" + ProfileNumber) == 0) RunTimeScripts.SendMessage("NewProfile", ProfileNumber); else RunTimeScripts.SendMessage("ContinueProfile", ProfileNumber);
     }
 
     public virtual void Main()

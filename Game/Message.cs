@@ -1,6 +1,4 @@
 using UnityEngine;
-using Boo.Lang;
-using UnityScript.Lang;
 
 /// <summary>
 /// Base for gameplay messages; constructing one sends it, and the handler name comes from the class
@@ -15,7 +13,7 @@ public class Message : object
     public Message(System.String type) {
         listenerType = type;
         // For MessageAR this gives "_AR"; type names shorter than seven characters throw here.
-        functionName = "_" + UnityRuntimeServices.GetTypeOf(this).ToString().Substring(7);
+        functionName = "_" + GetType().ToString().Substring(7);
 
         // Sent only when a Messenger instance exists; otherwise the message is dropped.
         if (Messenger.instance)

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Boo.Lang;
-using UnityScript.Lang;
 
 /// <summary>
 /// Keeps the camera at (DistanceX, Height, DistanceZ) from a point fowardOffset units ahead along

@@ -17,8 +17,8 @@ public class UIAction
     /// </summary>
     public virtual string Description()
     {
-        string a = Boo.Lang.Runtime.RuntimeServices.op_Addition(command, ":");
-        for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)parameters); i++) a = Boo.Lang.Runtime.RuntimeServices.op_Addition(a, Boo.Lang.Runtime.RuntimeServices.op_Addition(" ", parameters[i]));
+        string a = command + ":";
+        for (int i = 0; i < parameters.Length; i++) a += " " + parameters[i];
         return a;
     }
 }

@@ -1,5 +1,5 @@
-// Replacement for the UnityScript runtime calls the converted scripts make: the growable Array,
-// the parse builtins and the runtime helpers.
+// Replacement for the UnityScript runtime members the converted scripts use: the growable Array
+// and the parse builtins.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,24 +47,5 @@ namespace UnityScript.Lang
 		public static int parseInt(string value) { return int.Parse(value, CultureInfo.InvariantCulture); }
 
 		public static float parseFloat(string value) { return float.Parse(value, CultureInfo.InvariantCulture); }
-	}
-
-	public static class UnityRuntimeServices
-	{
-		public static Type GetTypeOf(object value) { return value.GetType(); }
-
-		public static IEnumerator GetEnumerator(object value)
-		{
-			return value is IEnumerable enumerable ? enumerable.GetEnumerator() : new object[] { value }.GetEnumerator();
-		}
-
-		// Writes an item back into the collection being enumerated; the items the scripts pass are
-		// references, already changed in place.
-		public static void Update(IEnumerator enumerator, object item) { }
-	}
-
-	public static class Extensions
-	{
-		public static int get_length(System.Array array) { return array.Length; }
 	}
 }
