@@ -41,9 +41,9 @@ public class Bullet : MonoBehaviour
 		if (this.RandomRotate)
 		{
 			// The int overload excludes the max, so yaw is 0 to 359 degrees.
-			int num = UnityEngine.Random.Range(0, 360);
+			int yaw = UnityEngine.Random.Range(0, 360);
 			Vector3 eulerAngles = this.transform.eulerAngles;
-			eulerAngles.y = (float)num;
+			eulerAngles.y = yaw;
 			this.transform.eulerAngles = eulerAngles;
 		}
 		if (this.ParticleObj.Length > 0 && this.ParticleObj[0])
@@ -53,15 +53,15 @@ public class Bullet : MonoBehaviour
 				// These outlive the bullet by 2 s so that detached trails can fade.
 				UnityEngine.Object.Destroy(this.ParticleObj[i].gameObject, this.life + 2f);
 			}
-			int num2 = 0;
+			int index = 0;
 			// Detach 0.1 s before the bullet's own Destroy at life, or the emitters would die with
 			// their parent.
-			yield return new WaitForSeconds((float)(this.life - 0.1f));
-			while (num2 < this.ParticleObj.Length)
+			yield return new WaitForSeconds(this.life - 0.1f);
+			while (index < this.ParticleObj.Length)
 			{
-				this.ParticleObj[num2].emit = false;
-				this.ParticleObj[num2].transform.parent = null;
-				num2++;
+				this.ParticleObj[index].emit = false;
+				this.ParticleObj[index].transform.parent = null;
+				index++;
 			}
 		}
 		yield break;
@@ -71,7 +71,7 @@ public class Bullet : MonoBehaviour
 	{
 		if (!this.ForceBased)
 		{
-			this.transform.Translate(Vector3.forward * Time.deltaTime * (float)this.speed);
+			this.transform.Translate(Vector3.forward * Time.deltaTime * this.speed);
 		}
 	}
 

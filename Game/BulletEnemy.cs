@@ -25,7 +25,7 @@ public class BulletEnemy : MonoBehaviour
 
 	public void Update()
 	{
-		this.transform.Translate(Vector3.forward * Time.deltaTime * (float)this.speed);
+		this.transform.Translate(Vector3.forward * Time.deltaTime * this.speed);
 	}
 
 	public void OnCollisionEnter(Collision collision)

@@ -27,13 +27,13 @@ public class Destroyable : MonoBehaviour
 	public void Hit(float damage)
 	{
 		// Hits smaller than avoidance are ignored entirely.
-		if ((double)damage < (double)this.avoidance)
+		if (damage < this.avoidance)
 		{
 			return;
 		}
 		// For example, damage 5, avoidance 1 and mitigation 0.25 remove (5-1)*0.75 = 3 health.
 		this.health -= (damage - this.avoidance) * (1f - this.mitigation);
-		if ((double)this.health <= 0.0)
+		if (this.health <= 0f)
 		{
 			this.Die();
 		}
@@ -69,14 +69,14 @@ public class Destroyable : MonoBehaviour
 
 	public void FixedUpdate()
 	{
-		if ((double)this.health < 0.0)
+		if (this.health < 0f)
 		{
 			this.Die();
 			return;
 		}
 		// regeneration is per second, so health is capped at maxHealth each step.
 		this.health += this.regeneration * Time.deltaTime;
-		if ((double)this.health > (double)this.maxHealth)
+		if (this.health > this.maxHealth)
 		{
 			this.health = this.maxHealth;
 		}

@@ -26,16 +26,15 @@ public class Disappear : MonoBehaviour {
 	}
 	public virtual void FixedUpdate() {
 		timeSpentDroppingOut += Time.deltaTime;
-		if ((timeSpentDroppingOut <= dropoutTime)) {
-			if(!((dropoutDistance == 0)))
+		if (timeSpentDroppingOut <= dropoutTime) {
+			if (dropoutDistance != 0)
 			{
 				// Moves dropoutDistance in total over dropoutTime, e.g. -1 over 1 s sinks 0.02 per
 				// 0.02 s step.
-				float value = transform.position.y + Time.deltaTime / dropoutTime * dropoutDistance;
-				Vector3 tmp = transform.position;
-				float tmpValue = value;
-				tmp.y = tmpValue;
-				transform.position = tmp;
+				float y = transform.position.y + Time.deltaTime / dropoutTime * dropoutDistance;
+				Vector3 position = transform.position;
+				position.y = y;
+				transform.position = position;
 			}
 		} else {
 			Destroy(gameObject);

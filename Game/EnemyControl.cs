@@ -70,7 +70,7 @@ public class EnemyControl : MonoBehaviour
 	{
 		// A random point in a square of ±SpawnRadius around SpawnPosition, on the ground plane y =
 		// 0.
-		Vector3 position = new Vector3((float)(this.SpawnPosition.x - UnityEngine.Random.Range(-this.SpawnRadius, this.SpawnRadius)), 0f, (float)(this.SpawnPosition.z - UnityEngine.Random.Range(-this.SpawnRadius, this.SpawnRadius)));
+		Vector3 position = new Vector3(this.SpawnPosition.x - UnityEngine.Random.Range(-this.SpawnRadius, this.SpawnRadius), 0f, this.SpawnPosition.z - UnityEngine.Random.Range(-this.SpawnRadius, this.SpawnRadius));
 		this.transform.position = position;
 		this.hitPoints = this.defaultHitPoints;
 		// For example, AttackRate 1.5 puts the first attack 0.75 to 3.75 s from now.
@@ -86,22 +86,22 @@ public class EnemyControl : MonoBehaviour
 		hash.Add("axis", "y");
 		// Turns only about y, easing toward the player over roughly 2 s.
 		iTween.LookUpdate(this.gameObject, hash);
-		float num = Vector3.Distance(this.transform.position, this.target.position);
-		Vector3 position = this.transform.TransformDirection(Vector3.forward);
+		float distance = Vector3.Distance(this.transform.position, this.target.position);
+		Vector3 forward = this.transform.TransformDirection(Vector3.forward);
 		// This is a distance band. Beyond range it approaches, inside range-1 it backs off, and
 		// between them it stands and attacks. With range 5 that band is 4 to 5.
-		if ((double)num > (double)this.range)
+		if (distance > this.range)
 		{
-			this.controller.SimpleMove(position * this.topSpeed);
+			this.controller.SimpleMove(forward * this.topSpeed);
 			// Movement animations never cut into a playing attack.
 			if (!EnemyModel.animation.IsPlaying(this.AttackAnimation.name))
 			{
 				EnemyModel.animation.CrossFade(this.WalkAnimation.name);
 			}
 		}
-		else if ((double)num < (double)this.range - 1.0)
+		else if (distance < this.range - 1.0)
 		{
-			this.controller.SimpleMove(position * -this.topSpeed);
+			this.controller.SimpleMove(forward * -this.topSpeed);
 			if (!EnemyModel.animation.IsPlaying(this.AttackAnimation.name))
 			{
 				EnemyModel.animation.CrossFade(this.WalkAnimation.name);
@@ -109,12 +109,12 @@ public class EnemyControl : MonoBehaviour
 		}
 		else
 		{
-			this.controller.SimpleMove(position * 0f);
+			this.controller.SimpleMove(forward * 0f);
 			if (!EnemyModel.animation.IsPlaying(this.AttackAnimation.name))
 			{
 				EnemyModel.animation.CrossFade(this.IdleAnimation.name);
 			}
-			if ((double)Time.time > (double)this.nextAttackTime)
+			if (Time.time > this.nextAttackTime)
 			{
 				this.nextAttackTime = Time.time + this.AttackRate + UnityEngine.Random.Range(-this.AttackRate * 0.5f, this.AttackRate * 1.5f);
 				EnemyModel.animation.Play(this.AttackAnimation.name, PlayMode.StopAll);
@@ -139,11 +139,10 @@ public class EnemyControl : MonoBehaviour
 				this.hit = false;
 			}
 		}
-		int num2 = 0;
-		Vector3 position2 = this.transform.position;
+		Vector3 position = this.transform.position;
 		// Pins the enemy to y = 0 regardless of what SimpleMove or knockback did.
-		position2.y = (float)num2;
-		this.transform.position = position2;
+		position.y = 0f;
+		this.transform.position = position;
 	}
 
 	public IEnumerator TakeDamage(float amount)

@@ -23,19 +23,18 @@ public class EnemySpawnControl : MonoBehaviour
 	{
 		// Spawns only once Time.time is strictly past nextSpawn. The first wave comes the frame
 		// after Start.
-		if (!((double)Time.time <= (double)this.nextSpawn))
+		if (!(Time.time <= this.nextSpawn))
 		{
 			this.nextSpawn = Time.time + this.spawnRate;
 			// The int overload excludes 3, so every wave has exactly 2 enemies.
-			int num = UnityEngine.Random.Range(2, 3);
-			int num2 = 0;
-			while (num2 < num)
+			int count = UnityEngine.Random.Range(2, 3);
+			int spawned = 0;
+			while (spawned < count)
 			{
-				Vector3 position;
 				// Each enemy lands within a ±spawnRadius square around the spawner at y = 0 and
 				// faces the spawner's rotation.
-				UnityEngine.Object.Instantiate(this.enemyType, position = new Vector3((float)(this.transform.position.x - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius)), 0f, (float)(this.transform.position.z - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius))), this.transform.rotation);
-				num2++;
+				UnityEngine.Object.Instantiate(this.enemyType, new Vector3(this.transform.position.x - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius), 0f, this.transform.position.z - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius)), this.transform.rotation);
+				spawned++;
 			}
 		}
 	}

@@ -158,11 +158,8 @@ public class Enemy_OLD : MonoBehaviour {
 	public virtual bool HasLineOfSightTo (Transform t) {
 		if (!t) return false;
 		
-		Vector3 source				= Vector3.zero;
-		Vector3 dest				= Vector3.zero;
-		
-		source						= transform.position;
-		dest						= t.position;
+		Vector3 source				= transform.position;
+		Vector3 dest				= t.position;
 		
 		//	Set Y coordinates manually (should change this below to use a Vector from the enemy to head)
 		source.y					= 0.5f;

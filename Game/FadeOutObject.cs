@@ -18,13 +18,12 @@ public class FadeOutObject : MonoBehaviour {
 	public virtual void Update() {
 		if (StartFade && renderer.enabled) {
 			// Removes a deltaTime*FadeRate share of alpha each frame, e.g. about 3% at 60 fps.
-			float value = Mathf.Lerp(renderer.material.color.a, 0, Time.deltaTime * FadeRate);
-			Color tmp = renderer.material.color;
-			float tmpValue = value;
-			tmp.a = tmpValue;
-			renderer.material.color = tmp;
+			float alpha = Mathf.Lerp(renderer.material.color.a, 0, Time.deltaTime * FadeRate);
+			Color color = renderer.material.color;
+			color.a = alpha;
+			renderer.material.color = color;
 			// Easing never reaches exactly 0, hence the 0.05 cutoff.
-			if ((renderer.material.color.a <= 0.05f)) {
+			if (renderer.material.color.a <= 0.05f) {
 				KillObject();
 			}
 		}

@@ -71,12 +71,9 @@ public class GUI_Controller : MonoBehaviour
     {
         // Only Start turns the flash off again.
         HitFlashObj.enabled = true;
-        float a = 0.3f;
-        Color b = HitFlashObj.material.color;
-        float g;
-        b.a = g = a;
-        Color h;
-        HitFlashObj.material.color = h = b;
+        Color color = HitFlashObj.material.color;
+        color.a = 0.3f;
+        HitFlashObj.material.color = color;
     }
 
     public virtual void Death()

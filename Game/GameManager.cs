@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour
         UI ui = null;
         // The player camera is present only in gameplay scenes; other scenes pop a menu instead of
         // resetting score and time.
-        if ((bool)player_camera)
+        if (player_camera)
         {
             Recognizer("off");
             PlayerPrefs.SetInt("score", 0);
@@ -73,7 +73,7 @@ public class GameManager : MonoBehaviour
 
     public virtual void Recognizer(string setting)
     {
-        if ((bool)recognizer && (bool)player_camera)
+        if (recognizer && player_camera)
         {
             Debug.Log("Recognizer [" + setting + "] " + Time.timeSinceLevelLoad);
             // Any value other than "on" switches to the player camera, and "on" does nothing while

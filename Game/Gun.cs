@@ -32,8 +32,8 @@ public class Gun : MonoBehaviour
 
     public virtual void Awake()
     {
-        if (!(bool)bulletOrigin) bulletOrigin = transform;
-        if (!(bool)bulletHeading) bulletHeading = bulletOrigin;
+        if (!bulletOrigin) bulletOrigin = transform;
+        if (!bulletHeading) bulletHeading = bulletOrigin;
         // Makes the bullet live long enough to cover its range, e.g. range 10 at velocity 10 gives
         // at least 1 second.
         if (!(bulletDuration >= bulletRange / bulletVelocity)) bulletDuration = bulletRange / bulletVelocity;
@@ -128,7 +128,7 @@ public class Gun : MonoBehaviour
                     rotation += spread / (numberOfShots - 1);
                 }
                 // With a rigidbody on the shooter, bullets also carry half of its velocity.
-                if ((bool)rigidbody)
+                if (rigidbody)
                 {
                     bullet.rigidbody.velocity = bullet.transform.forward * bulletVelocity * velocityScale + rigidbody.velocity * 0.5f;
                 }

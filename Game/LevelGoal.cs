@@ -14,7 +14,7 @@ public class LevelGoal : MonoBehaviour
     {
         // The message goes to the object named "UI", and nothing happens if that object is absent.
         gameManager = GameObject.Find("UI");
-        if ((bool)gameManager) StartCoroutine_Auto(TriggerEnd());
+        if (gameManager) StartCoroutine_Auto(TriggerEnd());
     }
 
     public virtual IEnumerator TriggerEnd()
@@ -25,7 +25,7 @@ public class LevelGoal : MonoBehaviour
             triggered = true;
             // Polls every 0.25 seconds until the boss object is destroyed; with no boss assigned,
             // the level ends at once.
-            while ((bool)finalBoss)
+            while (finalBoss)
                 yield return new WaitForSeconds(0.25f);
             gameManager.SendMessage("EndOfLevel", levelCompleted);
         }

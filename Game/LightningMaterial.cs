@@ -22,11 +22,9 @@ public class LightningMaterial : MonoBehaviour {
 		textureScales = new Vector2[4];
 	}
 	public virtual void Awake() {
-		float width = default(float);
-		float height = default(float);
 		textureScales[0] = renderer.material.mainTextureScale;
-		width = textureScales[0].x;
-		height = textureScales[0].y;
+		float width = textureScales[0].x;
+		float height = textureScales[0].y;
 		// Index 0 is the original scale; 1 to 3 mirror it horizontally, vertically or both.
 		textureScales[1] = new Vector2(-width, height);
 		textureScales[2] = new Vector2(width, -height);

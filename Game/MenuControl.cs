@@ -12,7 +12,6 @@ public class MenuControl
 
     public MenuControl(ControlType controlType, string cmd, string args)
     {
-        type = ControlType.button;
         type = controlType;
         command = cmd;
         // An empty args string still yields one empty parameter; a null one throws.

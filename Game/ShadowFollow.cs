@@ -20,17 +20,9 @@ public class ShadowFollow : MonoBehaviour {
 		else {
 			// Copies only x and z; the shadow keeps its own height.
 			Vector3 pos = transform.position;
-			float x = Parent.position.x;
-			Vector3 tmp = pos;
-			float tmpValue = x;
-			tmp.x = tmpValue;
-			transform.position = tmp;
-			pos = transform.position;
-			float z = Parent.position.z;
-			Vector3 tmp2 = pos;
-			float tmpValue2 = z;
-			tmp2.z = tmpValue2;
-			transform.position = tmp2;
+			pos.x = Parent.position.x;
+			pos.z = Parent.position.z;
+			transform.position = pos;
 			if (lockRot) transform.rotation = Quaternion.FromToRotation(upVector, Vector3.up);
 		}
 	}

@@ -20,18 +20,16 @@ public class Shrapnel : MonoBehaviour {
 	public virtual void FixedUpdate() {
 		// Shrinks 0.00001 per physics step until x falls below 0.01, then it is destroyed.
 		transform.localScale = transform.localScale - new Vector3(0.00001f, 0.00001f, 0.00001f);
-		float num = transform.position.y;
-		if (!((num >= 0))) {
+		float height = transform.position.y;
+		if (!(height >= 0)) {
 			// Below ground the shadow uses 2; e.g. y 0.5 gives a 20-unit shadow.
-			num = 2;
+			height = 2;
 		}
-		float number = 0.1f;
-		Vector3 tmp = shadowObject.transform.position;
-		float tmpValue = number;
-		tmp.y = tmpValue;
-		shadowObject.transform.position = tmp;
+		Vector3 shadowPosition = shadowObject.transform.position;
+		shadowPosition.y = 0.1f;
+		shadowObject.transform.position = shadowPosition;
 		shadowObject.transform.rotation = Quaternion.identity;
-		shadowObject.transform.localScale = new Vector3(num * 40, 1, num * 40);
+		shadowObject.transform.localScale = new Vector3(height * 40, 1, height * 40);
 		if ((transform.localScale.x < 0.01f)) {
 			Destroy(gameObject);
 		}

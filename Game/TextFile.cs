@@ -11,7 +11,7 @@ public class TextFile : ScriptableObject {
 	public TextFile() {
 		// In the editor the base is one folder above Assets; in a player it is two folders above
 		// the data folder.
-		basePath = Application.isEditor ?	basePath = Application.dataPath + "/.." : Application.dataPath + "/../..";
+		basePath = Application.isEditor ? Application.dataPath + "/.." : Application.dataPath + "/../..";
 	}
 	
 	public void ShowPath() {

@@ -6,7 +6,6 @@ public class UIAction
 
     public UIAction(string action, string @params)
     {
-        command = string.Empty;
         command = action;
         // An empty parameter string still yields one empty element, and a null one throws here.
         parameters = @params.Split(new char[] { "," [0] });
