@@ -24,7 +24,4 @@ public class AI_State_Transition
 {
 	public AI_State_Condition condition;
 	public AI_State_Id newState;
-	public AI_State_Transition()
-	{
-	}
 }

@@ -7,6 +7,4 @@ public class CircleRotate1 : MonoBehaviour {
 		// Turns 15 degrees per second about the local up axis, independent of frame rate.
 		transform.Rotate(Vector3.up * Time.deltaTime * 15);
 	}
-	public virtual void Main() {
-	}
 }

@@ -7,6 +7,4 @@ public class CircleRotate2 : MonoBehaviour {
 		// Down times -2 is up times 2, so 2 degrees per second.
 		transform.Rotate(Vector3.down * Time.deltaTime * -2);
 	}
-	public virtual void Main() {
-	}
 }

@@ -11,6 +11,4 @@ public class DestroyParticle : MonoBehaviour {
 		// Destroys the whole GameObject LifeTime seconds after Start, default 5.
 		Destroy(gameObject, LifeTime);
 	}
-	public virtual void Main() {
-	}
 }

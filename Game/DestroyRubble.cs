@@ -25,6 +25,4 @@ public class DestroyRubble : MonoBehaviour {
 			Destroy(gameObject);
 		}
 	}
-	public virtual void Main() {
-	}
 }

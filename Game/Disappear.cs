@@ -40,6 +40,4 @@ public class Disappear : MonoBehaviour {
 			Destroy(gameObject);
 		}
 	}
-	public virtual void Main() {
-	}
 }

@@ -5,9 +5,6 @@ using UnityEngine;
 public class EndLevelTrigger : MonoBehaviour
 {
 	public GameObject GUI_obj;
-	public EndLevelTrigger()
-	{
-	}
 
 	public void OnTriggerEnter(Collider other)
 	{

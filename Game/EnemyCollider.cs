@@ -4,9 +4,6 @@ using UnityEngine;
 [Serializable]
 public class EnemyCollider : MonoBehaviour
 {
-	public EnemyCollider()
-	{
-	}
 
 	public void OnTriggerEnter(Collider other)
 	{

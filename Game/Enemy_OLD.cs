@@ -622,9 +622,4 @@ public class Enemy_OLD : MonoBehaviour {
 			Destroy(gameObject);
 		}
 	}
-
-	// ------------------------------------------------------------------
-	// Main function.
-	// ------------------------------------------------------------------
-	public virtual void Main () {}
 }

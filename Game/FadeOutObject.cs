@@ -34,6 +34,4 @@ public class FadeOutObject : MonoBehaviour {
 	public virtual void KillObject() {
 		renderer.enabled = false;
 	}
-	public virtual void Main() {
-	}
 }

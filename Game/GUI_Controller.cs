@@ -191,8 +191,4 @@ public class GUI_Controller : MonoBehaviour
         UnPauseGame();
         HUD();
     }
-
-    public virtual void Main()
-    {
-    }
 }

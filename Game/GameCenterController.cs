@@ -44,6 +44,4 @@ public class GameCenterController: MonoBehaviour {
 	{
 		Social.ReportScore((long)Mathf.Round(time * 100), leaderboard, success => Debug.Log("Posted " + time + " to " + leaderboard + ": " + success));
 	}
-	
-	void Main(){}
 }

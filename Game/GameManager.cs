@@ -106,8 +106,4 @@ public class GameManager : MonoBehaviour
         // DontRequireReceiver lets this run even when nothing on the player handles UpdateGun.
         player.SendMessage("UpdateGun", null, SendMessageOptions.DontRequireReceiver);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -32,8 +32,4 @@ public class Gate : MonoBehaviour
             GUI_obj.SendMessage("AreaComplete", AreaNumber);
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

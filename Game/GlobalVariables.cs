@@ -35,5 +35,4 @@ public class GlobalVariables : MonoBehaviour {
 	void Update () {
 	
 	}
-	void Main(){}
 }

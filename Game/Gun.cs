@@ -139,8 +139,4 @@ public class Gun : MonoBehaviour
             }
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -623,8 +623,4 @@ public class Gun_Controller : MonoBehaviour
         GunAttachmentTop[1].active = false;
         GunAttachmentTop[2].active = true;
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -9,7 +9,4 @@ public class HelperIcon : MonoBehaviour
     public virtual void OnDrawGizmos() {
         Gizmos.DrawIcon(transform.position, "helper.tif");
     }
-
-    public virtual void Main() {
-    }
 }

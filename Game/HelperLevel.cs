@@ -36,6 +36,4 @@ public class HelperLevel : MonoBehaviour {
 			BackGround.active = false;
 		}
 	}
-	
-	void Main(){}
 }

@@ -23,8 +23,4 @@ public class HelperProfile : MonoBehaviour
         // A missing key reads as 0, so a slot that was never saved starts a new profile.
         if (PlayerPrefs.GetInt("PlayerContinue_" + ProfileNumber) == 0) RunTimeScripts.SendMessage("NewProfile", ProfileNumber); else RunTimeScripts.SendMessage("ContinueProfile", ProfileNumber);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -9,7 +9,4 @@ public class HelperPurpleIcon : MonoBehaviour
     public virtual void OnDrawGizmos() {
         Gizmos.DrawIcon(transform.position, "helperPurple.tif");
     }
-
-    public virtual void Main() {
-    }
 }

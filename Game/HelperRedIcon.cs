@@ -9,7 +9,4 @@ public class HelperRedIcon : MonoBehaviour
     public virtual void OnDrawGizmos() {
         Gizmos.DrawIcon(transform.position, "helperRed");
     }
-
-    public virtual void Main() {
-    }
 }

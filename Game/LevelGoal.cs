@@ -30,8 +30,4 @@ public class LevelGoal : MonoBehaviour
             gameManager.SendMessage("EndOfLevel", levelCompleted);
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

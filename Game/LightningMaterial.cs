@@ -50,6 +50,4 @@ public class LightningMaterial : MonoBehaviour {
 			}
 		}
 	}
-	public virtual void Main() {
-	}
 }

@@ -33,6 +33,4 @@ public class LoadLevelAsync : MonoBehaviour
 		}
 		print("Loading complete");
 	}
-	
-	void Main(){}
 }

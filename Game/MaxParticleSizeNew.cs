@@ -14,6 +14,4 @@ public class MaxParticleSizeNew : MonoBehaviour {
 		for (; i < particleEmitter.particleCount; i++) if(!((particles[i].size <= maxSize))) particles[i].size = maxSize;
 		particleEmitter.particles = particles;
 	}
-	public virtual void Main() {
-	}
 }

@@ -11,8 +11,4 @@ public class PickUp_Health : MonoBehaviour
         other.SendMessage("HealthPickUp");
         Destroy(this.gameObject);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -306,7 +306,4 @@ public class PlayerControl : MonoBehaviour
         yield return new WaitForSeconds(2);
         GUI_obj.SendMessage("Death");
     }
-
-    public virtual void Main() {
-    }
 }

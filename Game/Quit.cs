@@ -14,5 +14,4 @@ public class Quit : MonoBehaviour {
 			}
 		}
 	}
-	void Main(){} 
 }

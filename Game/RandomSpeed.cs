@@ -4,8 +4,6 @@ using Random = UnityEngine.Random;
 
 [Serializable]
 public class RandomSpeed : MonoBehaviour {
-	public RandomSpeed() {
-	}
 	public virtual void Start() {
 		foreach (AnimationState a in animation) {
 			// Each state gets its own speed in 0.9 to 2 and stays disabled until enable runs.
@@ -21,7 +19,5 @@ public class RandomSpeed : MonoBehaviour {
 		}
 		// Removes only this component; the states stay enabled.
 		Destroy(this);
-	}
-	public virtual void Main() {
 	}
 }

@@ -3,8 +3,6 @@ using UnityEngine;
 
 [Serializable]
 public class ScaleDownScript : MonoBehaviour {
-	public ScaleDownScript() {
-	}
 	public virtual void Start() {
 	}
 	public virtual void Update() {
@@ -13,7 +11,5 @@ public class ScaleDownScript : MonoBehaviour {
 			// 0.
 			transform.localScale = transform.localScale - new Vector3(Time.deltaTime, 0, Time.deltaTime);
 		}
-	}
-	public virtual void Main() {
 	}
 }

@@ -26,6 +26,4 @@ public class ShadowFollow : MonoBehaviour {
 			if (lockRot) transform.rotation = Quaternion.FromToRotation(upVector, Vector3.up);
 		}
 	}
-	public virtual void Main() {
-	}
 }

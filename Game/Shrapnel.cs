@@ -5,8 +5,6 @@ using Random = UnityEngine.Random;
 [Serializable]
 public class Shrapnel : MonoBehaviour {
 	private GameObject shadowObject;
-	public Shrapnel() {
-	}
 	public virtual void Start() {
 		float val = Random.value;
 		// Sideways: val above 0.5 gives +4 to +6, below gives -2 to -4, then 0 to 5 is added.
@@ -33,7 +31,5 @@ public class Shrapnel : MonoBehaviour {
 		if ((transform.localScale.x < 0.01f)) {
 			Destroy(gameObject);
 		}
-	}
-	public virtual void Main() {
 	}
 }

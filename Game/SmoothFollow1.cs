@@ -43,7 +43,4 @@ public class SmoothFollow1 : MonoBehaviour
         // Each step closes deltaTime*DampingPos of the gap: 0.02 * 6 is 12%.
         transform.position = Vector3.Lerp(transform.position, pointToLook, Time.deltaTime * DampingPos);
     }
-
-    public virtual void Main() {
-    }
 }

@@ -57,5 +57,4 @@ public class SoundVolume : MonoBehaviour {
 				break;
 		}
 	}
-	void Main(){}
 }

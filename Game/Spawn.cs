@@ -110,7 +110,4 @@ public class Spawn : MonoBehaviour
             yield return new WaitForSeconds(cycleTime);
         }
     }
-
-    public virtual void Main() {
-    }
 }

@@ -30,7 +30,4 @@ public class SpawnPoint : MonoBehaviour
         Gizmos.color = new Color(1, 1, 1, 0.3f);
         Gizmos.DrawSphere(transform.position, spawnRadius);
     }
-
-    public virtual void Main() {
-    }
 }

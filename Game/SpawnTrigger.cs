@@ -15,7 +15,4 @@ public class SpawnTrigger : MonoBehaviour
             SpawnTriggerActive = false;
         }
     }
-
-    public virtual void Main() {
-    }
 }

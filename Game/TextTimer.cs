@@ -154,5 +154,4 @@ public class TextTimer : MonoBehaviour {
     {
         ScriptWithMethodToInvoke.SendMessage(MethodToInvoke); // Call a function from a different script
     }
-	void Main(){}
 }

@@ -145,9 +145,4 @@ public class TitleScreen : MonoBehaviour {
 	public void GameCenter()
 	{
 	}
-	
-	void Main()
-	{
-		
-	}
 }

@@ -122,6 +122,4 @@ public class TitleScreenController : MonoBehaviour {
 		
 		SoundController.BroadcastMessage("SetSoundVolume");
 	}
-	
-	void Main(){}
 }

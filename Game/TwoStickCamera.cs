@@ -62,6 +62,4 @@ public class TwoStickCamera : MonoBehaviour
         }
         transform.LookAt(targetPos);
     }
-	
-	void Main(){}
 }

@@ -22,6 +22,4 @@ public class randomRotate : MonoBehaviour {
 	public virtual void randomRot() {
 		rotTarget = Random.rotation;
 	}
-	public virtual void Main() {
-	}
 }

@@ -20,6 +20,4 @@ public class randomRotate1 : MonoBehaviour {
 	public virtual void randomRot() {
 		rotTarget = Random.rotation;
 	}
-	public virtual void Main() {
-	}
 }
