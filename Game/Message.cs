@@ -5,12 +5,12 @@ using UnityEngine;
 /// name.
 /// </summary>
 [System.Serializable]
-public class Message : object
+public class Message
 {
-    public System.String listenerType;
-    public System.String functionName;
+    public string listenerType;
+    public string functionName;
 
-    public Message(System.String type) {
+    public Message(string type) {
         listenerType = type;
         // For MessageAR this gives "_AR"; type names shorter than seven characters throw here.
         functionName = "_" + GetType().ToString().Substring(7);

@@ -12,13 +12,13 @@ public class PlayerControl : MonoBehaviour
 {
     public GUIJoystick moveJoystick;
     public GUIJoystick rotateJoystick;
-    public System.Single speed = 5;
-    public System.Single rotationSpeed = 5.0f;
+    public float speed = 5;
+    public float rotationSpeed = 5.0f;
 
     public Transform[] projectile;
     public GameObject[] projectileAudio;
     public Transform bulletEmitter;
-    public System.Single fireRate = 0.5f;
+    public float fireRate = 0.5f;
 
     public GameObject Lighting;
 
@@ -72,8 +72,8 @@ public class PlayerControl : MonoBehaviour
     }
 
     public virtual void FixedUpdate() {
-        System.Single maxDis = 1.5f;
-        System.Single minDis = (-1.5f);
+        float maxDis = 1.5f;
+        float minDis = (-1.5f);
             
         if (Dead)
             return;
@@ -96,10 +96,10 @@ public class PlayerControl : MonoBehaviour
         
         // Keys drive the player in the editor, on-screen joysticks elsewhere.
         if (Application.isEditor) {
-            System.Int32 xMove = 0;
-            System.Int32 zMove = 0;
-            System.Int32 xShoot = 0;
-            System.Int32 zShoot = 0;
+            int xMove = 0;
+            int zMove = 0;
+            int xShoot = 0;
+            int zShoot = 0;
             
             // (int)1.5f is 1 and (int)-1.5f is -1, so keys give unit axis values; Up wins when
             // both are held.
@@ -189,7 +189,7 @@ public class PlayerControl : MonoBehaviour
             PlayerModel.animation.CrossFade((IdleAnimation).name);
         }
         else {
-            System.Single movementDotShooting = 0;
+            float movementDotShooting = 0;
             Vector3 leftRight = Vector3.zero;
 
             if (ShootVector.sqrMagnitude > 0.01f) {

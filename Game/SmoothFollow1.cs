@@ -8,12 +8,12 @@ using UnityEngine;
 public class SmoothFollow1 : MonoBehaviour
 {
     public Transform target;
-    public System.Single Height;
-    public System.Single DistanceX;
-    public System.Single DistanceZ;
-    public System.Single DampingRot;
-    public System.Single DampingPos = 6.0f;
-    public System.Single fowardOffset = 3.0f;
+    public float Height;
+    public float DistanceX;
+    public float DistanceZ;
+    public float DampingRot;
+    public float DampingPos = 6.0f;
+    public float fowardOffset = 3.0f;
     private Vector3 cameraRelativeForward;
     private Vector3 camOffset;
 

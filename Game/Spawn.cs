@@ -10,18 +10,18 @@ using UnityEngine;
 public class Spawn : MonoBehaviour
 {
     public Transform[] spawns;
-    public System.Single cycleTime = 0.25f;
-    public System.Int32 maxActive = 10;
-    public System.Int32 maxSpawn = -1;
-    public System.Single spawnRadius = 1.0f;
-    public System.Single activateDistance = 20.0f;
-    public System.Single deactivateDistance = 10.0f;
-    public System.Boolean reactivate;
+    public float cycleTime = 0.25f;
+    public int maxActive = 10;
+    public int maxSpawn = -1;
+    public float spawnRadius = 1.0f;
+    public float activateDistance = 20.0f;
+    public float deactivateDistance = 10.0f;
+    public bool reactivate;
 
-    public static System.Int32 totalSpawnBudget;
+    public static int totalSpawnBudget;
 
     private Transform activatingPlayer;
-    private System.Boolean spawnActive;
+    private bool spawnActive;
     private Transform[] activeSpawns;
 
     public virtual void Awake() {
@@ -60,7 +60,7 @@ public class Spawn : MonoBehaviour
 
         while (spawns.Length > 0) {
             if (activatingPlayer) {
-                System.Single distance = Vector3.Distance(activatingPlayer.position, transform.position);
+                float distance = Vector3.Distance(activatingPlayer.position, transform.position);
 
                 if (distance > activateDistance)
                     spawnActive = false;
@@ -79,7 +79,7 @@ public class Spawn : MonoBehaviour
             // totalSpawnBudget is shared by every spawner; nothing spawns while it is zero or
             // below.
             if (spawnActive && Spawn.totalSpawnBudget > 0) {
-                for (System.Int32 i = 0; i < activeSpawns.Length; ++i) {
+                for (int i = 0; i < activeSpawns.Length; ++i) {
                     if (!activeSpawns[i]) {
                         Vector3 position = Random.onUnitSphere;
                         position.y = 0;

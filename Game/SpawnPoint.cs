@@ -4,15 +4,15 @@ using UnityEngine;
 public class SpawnPoint : MonoBehaviour
 {
     public Transform Enemy;
-    public System.Int32 Amount = 2;
-    public System.Int32 Lives = 1;
-    public System.Single spawnRadius = 30.0f;
+    public int Amount = 2;
+    public int Lives = 1;
+    public float spawnRadius = 30.0f;
 
     /// <summary>
     /// Called through BroadcastMessage from SpawnTrigger; the Enemy prefab needs EnemyControl.
     /// </summary>
     public virtual void Spawn(GameObject Gate) {
-        System.Int32 i = 0;
+        int i = 0;
         while (i < Amount) {
             // Each axis varies on its own, so enemies land in a square of side 2*spawnRadius at
             // height 0.
