@@ -240,9 +240,7 @@ public class GunDetector : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// maxValue holds the smallest channel and minValue the largest, and the hue, saturation and
-	/// value formulas below use them that way. Hue comes out in degrees, saturation and value on a
-	/// 0-255 scale, matching the range tables.
+	/// Hue comes out in degrees, saturation and value on a 0-255 scale, matching the range tables.
 	/// </summary>
 	public float[] ConvertRGBToHSV(int r, int g, int b)
 	{
@@ -252,22 +250,22 @@ public class GunDetector : MonoBehaviour {
 		float green = g/255.0f;
 		float blue = b/255.0f;
 		
-		float maxValue = Mathf.Min(red, Mathf.Min(green, blue));
-		float minValue = Mathf.Max(red, Mathf.Max(green, blue));
+		float minValue = Mathf.Min(red, Mathf.Min(green, blue));
+		float maxValue = Mathf.Max(red, Mathf.Max(green, blue));
 		
 		// valid value
-		if (maxValue == minValue) {
-			hsvValues[2] = maxValue * 255;
+		if (minValue == maxValue) {
+			hsvValues[2] = minValue * 255;
 			return hsvValues;
 		}
 			
-		float step = (red != maxValue) ? ((blue != maxValue) ? blue - red : red - green) : green - blue;
+		float step = (red != minValue) ? ((blue != minValue) ? blue - red : red - green) : green - blue;
 		
-		int odd = (red != maxValue) ? ((blue != maxValue) ?  5 : 1) : 3;
+		int odd = (red != minValue) ? ((blue != minValue) ?  5 : 1) : 3;
 		
-		hsvValues[0] =  60 * (odd - (step / (minValue - maxValue)));
-		hsvValues[1] = ((minValue - maxValue)/ minValue) * 255;
-		hsvValues[2] = minValue * 255;
+		hsvValues[0] =  60 * (odd - (step / (maxValue - minValue)));
+		hsvValues[1] = ((maxValue - minValue)/ maxValue) * 255;
+		hsvValues[2] = maxValue * 255;
 		return hsvValues;
 	}
 	
