@@ -32,7 +32,7 @@ public class Bullet : MonoBehaviour
 
 	public IEnumerator Start()
 	{
-		UnityEngine.Object.Destroy(this.gameObject, this.life);
+		Destroy(this.gameObject, this.life);
 		if (this.ForceBased)
 		{
 			this.rigidbody.AddRelativeForce(Vector3.forward * this.ForceForward);
@@ -51,7 +51,7 @@ public class Bullet : MonoBehaviour
 			for (int i = 0; i < this.ParticleObj.Length; i++)
 			{
 				// These outlive the bullet by 2 s so that detached trails can fade.
-				UnityEngine.Object.Destroy(this.ParticleObj[i].gameObject, this.life + 2f);
+				Destroy(this.ParticleObj[i].gameObject, this.life + 2f);
 			}
 			int index = 0;
 			// Detach 0.1 s before the bullet's own Destroy at life, or the emitters would die with
@@ -64,7 +64,6 @@ public class Bullet : MonoBehaviour
 				index++;
 			}
 		}
-		yield break;
 	}
 
 	public void Update()
@@ -84,7 +83,7 @@ public class Bullet : MonoBehaviour
 			// Plain SendMessage logs an error if the enemy has no TakeDamage receiver.
 			collision.gameObject.SendMessage("TakeDamage", this.damageAmount);
 			collision.gameObject.SendMessage("SpawnHitFX", this.transform.position);
-			UnityEngine.Object.Destroy(this.gameObject);
+			Destroy(this.gameObject);
 		}
 	}
 }

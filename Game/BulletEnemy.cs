@@ -20,7 +20,7 @@ public class BulletEnemy : MonoBehaviour
 	public void Start()
 	{
 		// Lifetime in seconds. A miss still disappears after life.
-		UnityEngine.Object.Destroy(this.gameObject, this.life);
+		Destroy(this.gameObject, this.life);
 	}
 
 	public void Update()
@@ -32,6 +32,6 @@ public class BulletEnemy : MonoBehaviour
 	{
 		// Whatever it touches may take damageAmount, and the bullet is gone either way.
 		collision.gameObject.SendMessage("TakeDamage", this.damageAmount, SendMessageOptions.DontRequireReceiver);
-		UnityEngine.Object.Destroy(this.gameObject);
+		Destroy(this.gameObject);
 	}
 }

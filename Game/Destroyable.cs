@@ -50,7 +50,7 @@ public class Destroyable : MonoBehaviour
 		this.enabled = false;
 		if (this.corpse)
 		{
-			UnityEngine.Object.Instantiate(this.corpse, this.transform.position, this.transform.rotation);
+			Instantiate(this.corpse, this.transform.position, this.transform.rotation);
 		}
 		if (this.playSoundWhenDestroyed)
 		{
@@ -59,11 +59,11 @@ public class Destroyable : MonoBehaviour
 		this.gameObject.SendMessage("DestroyableKilled", null, SendMessageOptions.DontRequireReceiver);
 		if (this.destroyIfDestroyed)
 		{
-			UnityEngine.Object.Destroy(this.destroyIfDestroyed.gameObject);
+			Destroy(this.destroyIfDestroyed.gameObject);
 		}
 		if (this.destroyWhenKilled)
 		{
-			UnityEngine.Object.Destroy(this.gameObject);
+			Destroy(this.gameObject);
 		}
 	}
 

@@ -75,7 +75,7 @@ public class EnemyControl : MonoBehaviour
 		this.hitPoints = this.defaultHitPoints;
 		// For example, AttackRate 1.5 puts the first attack 0.75 to 3.75 s from now.
 		this.nextAttackTime = Time.time + this.AttackRate + UnityEngine.Random.Range(-this.AttackRate * 0.5f, this.AttackRate * 1.5f);
-		UnityEngine.Object.Instantiate(this.SpawnFX, this.transform.position, Quaternion.identity);
+		Instantiate(this.SpawnFX, this.transform.position, Quaternion.identity);
 	}
 
 	public void FixedUpdate()
@@ -158,12 +158,12 @@ public class EnemyControl : MonoBehaviour
 			// Points and the Gate notice come on every death, including ones followed by a
 			// respawn.
 			this.GUI_obj.SendMessage("UpdatePoints", this.Points);
-			UnityEngine.Object.Instantiate(this.DeathFX, this.transform.position, Quaternion.identity);
+			Instantiate(this.DeathFX, this.transform.position, Quaternion.identity);
 			this.Lives--;
 			this.Gate.SendMessage("KilledEnemy");
 			if (this.Lives <= 0)
 			{
-				UnityEngine.Object.Destroy(this.gameObject);
+				Destroy(this.gameObject);
 			}
 			else
 			{
@@ -174,17 +174,16 @@ public class EnemyControl : MonoBehaviour
 		// The hit material shows for 0.1 s after each hit.
 		yield return new WaitForSeconds(0.1f);
 		this.EnemyMesh.renderer.material = this.BaseMaterial;
-		yield break;
 	}
 
 	public void FireProjectile()
 	{
-		UnityEngine.Object.Instantiate(this.Projectile, this.ProjectileEmit.position, this.transform.rotation);
+		Instantiate(this.Projectile, this.ProjectileEmit.position, this.transform.rotation);
 	}
 
 	public void SpawnHitFX(Vector3 hitPosition)
 	{
-		UnityEngine.Object.Instantiate(this.HitFX, hitPosition, Quaternion.identity);
+		Instantiate(this.HitFX, hitPosition, Quaternion.identity);
 	}
 
 	public void KnockBack(Vector3 hitPosition)

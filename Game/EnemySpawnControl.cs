@@ -33,7 +33,7 @@ public class EnemySpawnControl : MonoBehaviour
 			{
 				// Each enemy lands within a ±spawnRadius square around the spawner at y = 0 and
 				// faces the spawner's rotation.
-				UnityEngine.Object.Instantiate(this.enemyType, new Vector3(this.transform.position.x - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius), 0f, this.transform.position.z - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius)), this.transform.rotation);
+				Instantiate(this.enemyType, new Vector3(this.transform.position.x - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius), 0f, this.transform.position.z - UnityEngine.Random.Range(-this.spawnRadius, this.spawnRadius)), this.transform.rotation);
 				spawned++;
 			}
 		}

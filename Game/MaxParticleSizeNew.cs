@@ -11,7 +11,7 @@ public class MaxParticleSizeNew : MonoBehaviour {
 		// Sizes above maxSize are clamped, and the array is written back so the change applies.
 		Particle[] particles = particleEmitter.particles;
 		int i = 0;
-		for (; i < particleEmitter.particleCount; i++) if(!((particles[i].size <= maxSize))) particles[i].size = maxSize;
+		for (; i < particleEmitter.particleCount; i++) if (!(particles[i].size <= maxSize)) particles[i].size = maxSize;
 		particleEmitter.particles = particles;
 	}
 }
